@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class MovementToRigidbody2D : MonoBehaviour
+{
+    public OnUpdateMovement onUpdateMovement;
+
+    private Vector2 lastPosition;
+
+    private void Update()
+    {
+        Debug.Log(transform.position.y);
+        var newPos = new Vector2(transform.position.x, transform.position.y);
+        // Position change since the last frame, turned into units per second below. For example,
+        // 0.1 in 0.02 s gives 5. On the first frame lastPosition is zero.
+        var velocity = newPos - lastPosition;
+        lastPosition = newPos;
+        Debug.Log(velocity);
+
+        onUpdateMovement.Invoke(velocity / Time.deltaTime);
+    }
+
+    [Serializable]
+    public class OnUpdateMovement : UnityEvent<Vector2>
+    {
+    }
+}
