@@ -48,7 +48,17 @@ public static class AchievementHelper
             return;
         }
 
-        achievement.Unlock(null);
+        achievement.Unlock(result =>
+        {
+            if (result.Result && onUnlock != null)
+            {
+                onUnlock(achievement);
+            }
+            if (onComplete != null)
+            {
+                onComplete(result);
+            }
+        });
     }
 
     public static void Increment(this UnifiedAchievement achievement, double current, double goal, Action<UnifiedAchievement> onUnlock, Action<CloudRequestResult<bool>> onComplete = null)
@@ -75,6 +85,16 @@ public static class AchievementHelper
             return;
         }
 
-        achievement.Increment(current, goal, null);
+        achievement.Increment(current, goal, result =>
+        {
+            if (achievement.IsUnlocked && onUnlock != null)
+            {
+                onUnlock(achievement);
+            }
+            if (onComplete != null)
+            {
+                onComplete(result);
+            }
+        });
     }
 }

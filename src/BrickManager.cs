@@ -1488,7 +1488,7 @@ public class BrickManager : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         dailyPackageRewardedVideoAchievementButton.presentJumpInJumpOut.Show();
 
-        while (dailyPackageJumpInJumpOut.VisibilityState == JumpInJumpOut.State.Show)
+        while (dailyPackageJumpInJumpOut.VisibilityState == JumpInJumpOut.State.Visible)
         {
             yield return null;
         }
@@ -1749,9 +1749,9 @@ public class BrickManager : MonoBehaviour
     /// </summary>
     public void LoadCollapsePanelState()
     {
-        autoCloseToggle.isOn = PlayerPrefs.GetInt("autoCloseToggleState", 1).ToBool();
         useableCollapsePanel.startState = PlayerPrefs.GetInt("collapsePanelCollapsedState", 1).ToBool() ? CollapsablePanel.State.Collapsed : CollapsablePanel.State.Expanded;
         collapsePanelScrollRect.verticalNormalizedPosition = PlayerPrefs.GetFloat("collapsePanelPosition", collapsePanelScrollRect.verticalNormalizedPosition);
+        autoCloseToggle.isOn = PlayerPrefs.GetInt("autoCloseToggleState", 1).ToBool();
     }
 
     public void AutoCloseCollapsePanel()

@@ -15,6 +15,7 @@ using UnityEngine.Events;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames;
 using UnityEngine.Purchasing;
+using Security;
 
 public class Game : MonoBehaviour {
 
@@ -137,6 +138,19 @@ public class Game : MonoBehaviour {
         Analytics.CustomEvent("GameStarted", new Dictionary<string, object> { { "playerID", Cloud.PlayerID }, { "coins", CoinAttractor.Instance.Coins }, { "adFreeVersion", CloudVariables.AdFreeVersion }, { "gameTime", Time.time }, { "best", BrickManager.Instance.yourBestMarkerLine.Score }, { "current", BrickManager.Instance.yourBestMarkerLine.Score }, { "totalPlayTime", mGameTime } });
 
         LoadScore();
+
+        Cloud.OnCloudLoadComplete += CloudOnceInitialized;
+        Cloud.Initialize();
+    }
+
+    void OnApplicationPause(bool paused) {
+        if (paused) {
+            Save();
+        }
+    }
+
+    void OnApplicationQuit() {
+        Save();
     }
 
     public void Save() {

@@ -1,4 +1,3 @@
-using CorgiEngine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using CorgiEngine;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

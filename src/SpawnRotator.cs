@@ -1,4 +1,3 @@
-using CorgiEngine;
 using UnityEngine;
 
 public class SpawnRotator : MonoBehaviour 

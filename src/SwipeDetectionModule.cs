@@ -1,4 +1,3 @@
-using CorgiEngine;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

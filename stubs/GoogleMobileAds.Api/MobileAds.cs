@@ -1,0 +1,79 @@
+// Stand-in for the ad network's setup and request types (not the network): initialize, requests, sizes, positions, event data.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId)
+        {
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+
+        private readonly int mWidth;
+        private readonly int mHeight;
+
+        public AdSize(int width, int height)
+        {
+            mWidth = width;
+            mHeight = height;
+        }
+
+        public override string ToString()
+        {
+            return mWidth + "x" + mHeight;
+        }
+    }
+
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>Calls each handler whose target is not a destroyed engine object (the rewarded video outlives scenes).</summary>
+    internal static class AdEvents
+    {
+        internal static void Raise<T>(EventHandler<T> handlers, object sender, T args)
+        {
+            if (handlers == null)
+            {
+                return;
+            }
+            foreach (EventHandler<T> handler in handlers.GetInvocationList())
+            {
+                UnityEngine.Object target = handler.Target as UnityEngine.Object;
+                if (target is null || target != null)
+                {
+                    handler(sender, args);
+                }
+            }
+        }
+    }
+}
