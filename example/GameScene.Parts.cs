@@ -160,6 +160,13 @@ public static partial class GameScene
         return useable;
     }
 
+    private static void AddGameAction(Useable useable, GameActionPowerup.GameAction action)
+    {
+        GameActionPowerup powerup = useable.gameObject.AddComponent<GameActionPowerup>();
+        powerup.useable = useable;
+        powerup.action = action;
+    }
+
     private static ColorPalette Palette(string name, Transform parent, float y, string id, int price, params string[] colors)
     {
         RectTransform rect = Rect(name, parent, 0f, y, 800f, 250f);

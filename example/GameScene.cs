@@ -87,11 +87,11 @@ public static partial class GameScene
         Useable slowDown = PowerUp("SlowDownButton", powerUpPanel, 300f, "1", 10, 0, "SLOWED DOWN!", "CAN'T SLOW DOWN NOW");
         slowDown.gameObject.AddComponent<SlowDownPowerup>().useable = slowDown;
         Useable extend = PowerUp("ExtendButton", powerUpPanel, 100f, "2", 15, 0, "WIDER BRICK!", "THE BRICK IS WIDE ENOUGH");
-        extend.gameObject.AddComponent<ExtendPowerup>().useable = extend;
+        AddGameAction(extend, GameActionPowerup.GameAction.Extend);
         Useable saveState = PowerUp("SaveStateButton", powerUpPanel, -100f, "3", 20, 1, "SAVED AT #", "BUILD HIGHER THAN 4 TO SAVE");
-        saveState.gameObject.AddComponent<SaveStatePowerup>().useable = saveState;
+        AddGameAction(saveState, GameActionPowerup.GameAction.SaveState);
         Useable compress = PowerUp("CompressButton", powerUpPanel, -300f, "4", 25, 1, "# BRICKS COMPRESSED", "BUILD AT LEAST 4 BRICKS TO COMPRESS");
-        compress.gameObject.AddComponent<CompressPowerup>().useable = compress;
+        AddGameAction(compress, GameActionPowerup.GameAction.Compress);
 
         ColorPaletteScreen paletteScreen = Rect("PaletteScreen", items, 0f, 0f, Screen.width, Screen.height).gameObject.AddComponent<ColorPaletteScreen>();
         paletteScreen.visibilityCanvasGroup = paletteScreen.gameObject.AddComponent<CanvasGroup>();

@@ -33,7 +33,8 @@ public class Brick : MainBrick
     }
 
     /// <summary>
-    /// Collects the waiting tower coins above this brick whose centre lies within its width.
+    /// Collects the waiting tower coins resting on this brick (in the row above it, not the coin
+    /// of the next brick higher up) whose centre lies within its width.
     /// </summary>
     public void CollectCoins()
     {
@@ -44,7 +45,8 @@ public class Brick : MainBrick
         {
             Coin coin = coins[i].GetComponent<Coin>();
             Vector3 position = coin.transform.position;
-            if (coin.Waiting && position.y > transform.position.y && Mathf.Abs(position.x - transform.position.x) <= halfWidth)
+            float above = position.y - transform.position.y;
+            if (coin.Waiting && above > 0f && above < BrickManager.Instance.brickHeight * 1.5f && Mathf.Abs(position.x - transform.position.x) <= halfWidth)
             {
                 coin.Collect();
             }

@@ -861,10 +861,11 @@ public class BrickManager : MonoBehaviour
             yield return new WaitForSeconds(timeStep);
         }
 
-        // Waits until the broken bricks have removed themselves from the list, which is done
-        // outside this class, before clearing it.
+        // Waits until the broken bricks have destroyed themselves, dropping each from the list,
+        // before clearing it.
         while (brokeBricks.Count > 0)
         {
+            brokeBricks.RemoveAll(brick => brick == null);
             yield return new WaitForEndOfFrame();
         }
 

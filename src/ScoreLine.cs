@@ -19,8 +19,9 @@ public class ScoreLine : LineSettings
 
     public void SetScore(float score, bool stationary)
     {
+        // Set again at its own score (an equal resubmit), a stationary line stays stationary.
+        mStationary = stationary || (mStationary && score == Score);
         SetScore(score);
-        mStationary = stationary;
     }
 
     /// <summary>

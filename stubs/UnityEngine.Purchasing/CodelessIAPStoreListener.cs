@@ -1,5 +1,4 @@
 // Stand-in for the engine's purchasing package store listener (not the store): the product catalogue and the one pay hook.
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine.Purchasing
@@ -8,16 +7,13 @@ namespace UnityEngine.Purchasing
     /// The store answers unpaid: every purchase fails with PaymentDeclined.
     /// PayNextPurchase: only a test's own call may set it; the next purchase then completes and the hook
     /// clears itself. Nothing else sets it.
-    /// prices: the catalogue's prices in USD by product id, filled by the host (not part of the package's API);
-    /// a product missing there costs 0.99.
+    /// Every product of the catalogue costs 0.99 USD.
     /// </summary>
     public class CodelessIAPStoreListener
     {
         private static readonly CodelessIAPStoreListener kInstance = new CodelessIAPStoreListener();
 
         public static bool PayNextPurchase;
-
-        public static readonly Dictionary<string, decimal> prices = new Dictionary<string, decimal>();
 
         public static CodelessIAPStoreListener Instance
         {
@@ -26,11 +22,7 @@ namespace UnityEngine.Purchasing
 
         public Product GetProduct(string productID)
         {
-            decimal price;
-            if (!prices.TryGetValue(productID, out price))
-            {
-                price = 0.99m;
-            }
+            decimal price = 0.99m;
             Product product = new Product();
             product.definition.id = productID;
             product.definition.storeSpecificId = productID;
