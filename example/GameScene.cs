@@ -141,11 +141,13 @@ public static partial class GameScene
         };
         ScoreLine lastLine = Line<ScoreLine>("LastLine", true);
         ScoreLine bestLine = Line<ScoreLine>("BestLine", true);
-        ScoreLine averageLine = Line<ScoreLine>("AverageLine", false);
+        // The average line shows its score as it is set, as the saved-state line does.
+        PlayerScoreLine averageLine = Line<PlayerScoreLine>("AverageLine", false);
         PlayerScoreLine savedStateLine = Line<PlayerScoreLine>("SavedStateLine", false);
         lastLine.scoreText = Label("LastLineScore", lastLine.transform, -4f, 0.3f, "0");
         bestLine.scoreText = Label("BestLineScore", bestLine.transform, 4f, 0.3f, "0");
-        averageLine.scoreText = Label("AverageLineScore", averageLine.transform, 0f, 0.3f, "0");
+        averageLine.scoreText = Label("AverageLineScore", averageLine.transform, 4f, 0.3f, "0");
+        averageLine.nameText = Label("AverageLineName", averageLine.transform, -4f, 0.3f, "AVERAGE");
         savedStateLine.scoreText = Label("SavedStateScore", savedStateLine.transform, 4f, 0.3f, "0");
         savedStateLine.nameText = Label("SavedStateName", savedStateLine.transform, -4f, 0.3f, "SAVED");
 

@@ -48,7 +48,7 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs one command. A tap, drag, key or mouse command is followed by one frame.
+    /// Runs one command. A tap, pointer, drag, key or mouse command is followed by one frame.
     /// </summary>
     public static void Run(string line)
     {
@@ -63,6 +63,12 @@ public static class Program
             case "click":
                 string name = line.Trim().Substring(words[0].Length).Trim();
                 Report(EngineHost.Click(name), name);
+                break;
+            case "enter":
+                Report(EngineHost.PointerEnter(words[1]), words[1]);
+                break;
+            case "exit":
+                Report(EngineHost.PointerExit(words[1]), words[1]);
                 break;
             case "drag":
                 Report(EngineHost.Drag(words[1], Number(words[2]), Number(words[3])), words[1]);

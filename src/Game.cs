@@ -181,6 +181,7 @@ public class Game : MonoBehaviour {
 
         CloudVariables.SavedProgress = s;
         PlayerPrefs.SetString("SavedProgress", s);
+        Cloud.Storage.Save();
     }
 
     void SaveScores() {

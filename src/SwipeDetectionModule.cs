@@ -296,7 +296,7 @@ public class SwipeDetectionModule : MonoBehaviour
 	/// <param name="currentPosition">Current position.</param>
 	void Swiping(Vector2 currentPosition)
 	{
-
+		secondPressPos = currentPosition;
 		Vector2 distanceSwiped = currentPosition - firstPressPos;
 
 		// Once the minimum length is reached during a press, it stays latched until DetectSwipe

@@ -130,7 +130,7 @@ namespace UnityEngine
         }
 
         // Destroys every object without messages and clears the engine's statics; the data folder
-        // becomes Application.persistentDataPath and PlayerPrefs are read from it again.
+        // becomes Application.persistentDataPath and PlayerPrefs and the cloud file are read from it again.
         public static void Reset(string dataPath)
         {
             foreach (GameObject go in kRoots)
@@ -152,6 +152,7 @@ namespace UnityEngine
             Application.persistentDataPath = dataPath;
             Application.targetFrameRate = -1;
             PlayerPrefs.Unload();
+            CloudOnce.Internal.LocalCloud.Unload();
             Platform = RuntimePlatform.LinuxEditor;
             QuitRequested = false;
         }

@@ -9,7 +9,8 @@ namespace CloudOnce.Internal
     /// <summary>
     /// Keeps "key=value" lines in cloud.txt under Application.persistentDataPath. Cloud variables reach the
     /// file on Cloud.Storage.Save; achievement states and submitted scores reach it at once, as the service
-    /// would keep them. The file is read again when the data folder changed and on Cloud.Initialize.
+    /// would keep them. The file is read again after EngineHost.Reset, when the data folder changed and on
+    /// Cloud.Initialize.
     /// </summary>
     internal static class LocalCloud
     {
@@ -43,6 +44,12 @@ namespace CloudOnce.Internal
                 }
             }
             mValues = new Dictionary<string, string>(mSaved);
+        }
+
+        // Forgets what was read, so a new start reads the file again.
+        internal static void Unload()
+        {
+            mValues = null;
         }
 
         private static void LoadIfFolderChanged()
