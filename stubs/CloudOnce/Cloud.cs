@@ -30,31 +30,21 @@ namespace CloudOnce
             get { return "Player"; }
         }
 
-        public static void Initialize(bool cloudSaveEnabled = true, bool autoSignIn = true, bool autoCloudLoad = true)
+        public static void Initialize()
         {
             LocalCloud.Load();
-            if (autoSignIn)
-            {
-                SignIn(false);
-            }
+            SignIn(false);
             LocalCloud.Raise(OnInitializeComplete);
-            if (autoSignIn && autoCloudLoad)
-            {
-                LoadCloud();
-            }
+            LoadCloud();
         }
 
-        public static void SignIn(bool autoCloudLoad = true, Action<bool> callback = null)
+        public static void SignIn(bool autoCloudLoad)
         {
             if (!IsSignedIn)
             {
                 LocalCloud.signedIn = true;
                 Console.WriteLine("Cloud: signed in as " + PlayerDisplayName);
                 LocalCloud.Raise(OnSignedInChanged, true);
-            }
-            if (callback != null)
-            {
-                callback(true);
             }
             if (autoCloudLoad)
             {

@@ -3,19 +3,11 @@ namespace CloudOnce
 {
     public class CloudRequestResult<T>
     {
-        public CloudRequestResult(T result, string error = null)
+        public CloudRequestResult(T result)
         {
             Result = result;
-            Error = error;
         }
 
         public T Result { get; private set; }
-
-        public string Error { get; private set; }
-
-        public bool HasError
-        {
-            get { return !string.IsNullOrEmpty(Error); }
-        }
     }
 }

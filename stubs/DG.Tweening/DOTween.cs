@@ -14,9 +14,9 @@ namespace DG.Tweening
         /// <summary>
         /// Kills the running tweens whose target is the given object; returns how many.
         /// </summary>
-        public static int Kill(object targetOrId, bool complete = false)
+        public static int Kill(object targetOrId)
         {
-            return TweenRunner.Instance.KillTarget(targetOrId, complete);
+            return TweenRunner.Instance.KillTarget(targetOrId);
         }
     }
 }

@@ -13,8 +13,6 @@ namespace DG.Tweening
         InOutCubic,
         InExpo
     }
-
-    public delegate float EaseFunction(float time, float duration, float overshootOrAmplitude, float period);
 }
 
 namespace DG.Tweening.Core.Easing
@@ -24,12 +22,8 @@ namespace DG.Tweening.Core.Easing
         /// <summary>
         /// Eased fraction (0..1) of time over duration. Unset falls back to the default ease, OutQuad.
         /// </summary>
-        public static float Evaluate(Ease easeType, EaseFunction customEase, float time, float duration, float overshootOrAmplitude, float period)
+        public static float Evaluate(Ease easeType, float time, float duration)
         {
-            if (customEase != null)
-            {
-                return customEase(time, duration, overshootOrAmplitude, period);
-            }
             float t = time / duration;
             switch (easeType)
             {

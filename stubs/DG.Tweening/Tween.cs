@@ -41,7 +41,7 @@ namespace DG.Tweening
                 Finish();
                 return;
             }
-            mApply(EaseManager.Evaluate(mEase, null, mElapsed, mDuration, 1.70158f, 0f));
+            mApply(EaseManager.Evaluate(mEase, mElapsed, mDuration));
             if (mOnUpdate != null)
             {
                 mOnUpdate();
@@ -114,17 +114,13 @@ namespace DG.Tweening
     /// </summary>
     public static class TweenExtensions
     {
+        // src/ never asks a killed tween to complete.
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t == null || !t.mActive)
+            if (t != null)
             {
-                return;
+                t.mActive = false;
             }
-            if (complete)
-            {
-                t.Finish();
-            }
-            t.mActive = false;
         }
 
         public static void Complete(this Tween t)

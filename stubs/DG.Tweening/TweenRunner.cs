@@ -33,14 +33,14 @@ namespace DG.Tweening
             mTweens.Add(tween);
         }
 
-        public int KillTarget(object target, bool complete)
+        public int KillTarget(object target)
         {
             int count = 0;
-            foreach (Tween tween in mTweens.ToArray())
+            foreach (Tween tween in mTweens)
             {
                 if (tween.mActive && (object)tween.mTarget == target)
                 {
-                    tween.Kill(complete);
+                    tween.mActive = false;
                     count++;
                 }
             }

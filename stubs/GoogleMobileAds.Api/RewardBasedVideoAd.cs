@@ -46,10 +46,7 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("Ad: rewarded video " + mAdUnitId);
             AdEvents.Raise(OnAdOpening, this, EventArgs.Empty);
             AdEvents.Raise(OnAdStarted, this, EventArgs.Empty);
-            Reward reward = new Reward();
-            reward.Type = "Reward";
-            reward.Amount = 1d;
-            AdEvents.Raise(OnAdRewarded, this, reward);
+            AdEvents.Raise(OnAdRewarded, this, new Reward());
             AdEvents.Raise(OnAdClosed, this, EventArgs.Empty);
         }
     }

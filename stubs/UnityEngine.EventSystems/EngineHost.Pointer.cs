@@ -41,18 +41,6 @@ namespace UnityEngine
             return handled;
         }
 
-        public static bool PointerDown(string name)
-        {
-            GameObject go = PointerTarget(name);
-            return go != null && SendPointer<IPointerDownHandler>(go, h => h.OnPointerDown(NewPointerData(go)));
-        }
-
-        public static bool PointerUp(string name)
-        {
-            GameObject go = PointerTarget(name);
-            return go != null && SendPointer<IPointerUpHandler>(go, h => h.OnPointerUp(NewPointerData(go)));
-        }
-
         public static bool PointerEnter(string name)
         {
             GameObject go = PointerTarget(name);

@@ -4,15 +4,11 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription,
     }
 
     public enum PurchaseFailureReason
     {
-        UserCancelled,
         PaymentDeclined,
-        Unknown,
     }
 
     public class ProductMetadata

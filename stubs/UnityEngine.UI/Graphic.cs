@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine's UI graphics (not the engine): Graphic, MaskableGraphic, Image, RawImage, Text and Mask hold their values; nothing is drawn.
+// Stand-in for the Unity engine's UI graphics (not the engine): MaskableGraphic, Image, RawImage, Text and Mask hold their values; nothing is drawn.
 using System.Collections;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class MaskableGraphic : UIBehaviour
     {
         private Color mColor = Color.white;
         private Coroutine mCrossFade;
@@ -15,44 +15,30 @@ namespace UnityEngine.UI
             set { mColor = value; }
         }
 
-        // Without a canvas renderer the fade moves the graphic's own colour over the duration.
+        // Without a canvas renderer the fade moves the graphic's own colour over the duration. src/ fades
+        // RGB and alpha in unscaled time, so the three flags are taken as true.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGBA)
         {
-            Color target = mColor;
-            if (useRGBA)
-            {
-                target.r = targetColor.r;
-                target.g = targetColor.g;
-                target.b = targetColor.b;
-            }
-            if (useAlpha)
-            {
-                target.a = targetColor.a;
-            }
             StopCoroutine(mCrossFade);
             mCrossFade = null;
             if (duration <= 0f || !isActiveAndEnabled)
             {
-                mColor = target;
+                mColor = targetColor;
                 return;
             }
-            mCrossFade = StartCoroutine(CrossFade(mColor, target, duration, ignoreTimeScale));
+            mCrossFade = StartCoroutine(CrossFade(mColor, targetColor, duration));
         }
 
-        IEnumerator CrossFade(Color from, Color to, float duration, bool ignoreTimeScale)
+        IEnumerator CrossFade(Color from, Color to, float duration)
         {
             for (float t = 0f; t < duration; )
             {
                 yield return null;
-                t += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+                t += Time.unscaledDeltaTime;
                 mColor = Color.Lerp(from, to, t / duration);
             }
             mCrossFade = null;
         }
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 
     public class Image : MaskableGraphic

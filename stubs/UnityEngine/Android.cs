@@ -18,17 +18,10 @@ namespace UnityEngine
             mValue = args.Length > 0 ? args[0] : null;
         }
 
+        // An int field is Toast.LENGTH_SHORT (0); any other field is an object.
         public T GetStatic<T>(string fieldName)
         {
-            object v = null;
-            if (fieldName == "LENGTH_SHORT" || fieldName == "LENGTH_LONG")
-            {
-                v = fieldName == "LENGTH_SHORT" ? 0 : 1;
-            }
-            else if (typeof(T) == typeof(AndroidJavaObject))
-            {
-                v = new AndroidJavaObject(fieldName);
-            }
+            object v = typeof(T) == typeof(int) ? 0 : new AndroidJavaObject(fieldName);
             return (T)v;
         }
 
@@ -48,8 +41,7 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args)
         {
-            object v = typeof(T) == typeof(AndroidJavaObject) ? new AndroidJavaObject(methodName) : null;
-            return (T)v;
+            return (T)(object)new AndroidJavaObject(methodName);
         }
 
         public void Call(string methodName, params object[] args)

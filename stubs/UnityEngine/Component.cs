@@ -41,24 +41,9 @@ namespace UnityEngine
             return mGameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return mGameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return mGameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return mGameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return mGameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>()

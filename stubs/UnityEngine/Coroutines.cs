@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float mSeconds;
 
@@ -19,7 +15,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
@@ -44,7 +40,7 @@ namespace UnityEngine
 
     // A running routine: nested IEnumerators are kept on an explicit stack, so routines that
     // yield themselves again forever do not grow the call stack.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour mOwner;
         internal bool mDone;

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static int kHold;
         internal static bool kEndOfFrame;
         internal static string ActiveScene = "";
-        private static List<KeyValuePair<Object, float>> kDestroys = new List<KeyValuePair<Object, float>>();
+        internal static List<Object> kDestroys = new List<Object>();
         private static Dictionary<string, Action> kScenes = new Dictionary<string, Action>();
         private static Dictionary<(Type, string), MethodInfo> kMessages = new Dictionary<(Type, string), MethodInfo>();
         private static bool kInStep;
@@ -98,11 +98,11 @@ namespace UnityEngine
                 kEndOfFrame = true;
                 RunRoutines(true);
                 kEndOfFrame = false;
-                List<KeyValuePair<Object, float>> due = kDestroys.FindAll(d => d.Value <= Time.time);
-                kDestroys.RemoveAll(d => d.Value <= Time.time);
-                foreach (KeyValuePair<Object, float> d in due)
+                List<Object> due = kDestroys;
+                kDestroys = new List<Object>();
+                foreach (Object o in due)
                 {
-                    DestroyNow(d.Key);
+                    DestroyNow(o);
                 }
             }
             finally
@@ -150,7 +150,6 @@ namespace UnityEngine
             Input.Clear();
             Screen.SetResolution(1080, 1920, true);
             Application.persistentDataPath = dataPath;
-            Application.targetFrameRate = -1;
             PlayerPrefs.Unload();
             CloudOnce.Internal.LocalCloud.Unload();
             Platform = RuntimePlatform.LinuxEditor;
@@ -236,7 +235,7 @@ namespace UnityEngine
 
         // Calls a message method found by name whatever its access; an exception is printed as the
         // engine's console does and the frame goes on.
-        private static object Send(Component c, string message)
+        private static void Send(Component c, string message)
         {
             Type type = c.GetType();
             (Type, string) key = (type, message);
@@ -251,16 +250,15 @@ namespace UnityEngine
             }
             if (m == null)
             {
-                return null;
+                return;
             }
             try
             {
-                return m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
+                m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
             }
             catch (Exception e)
             {
                 LogException(e);
-                return null;
             }
         }
 
@@ -374,11 +372,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object o, float at)
-        {
-            kDestroys.Add(new KeyValuePair<Object, float>(o, at));
-        }
-
         internal static void DestroyNow(Object o)
         {
             if (o.mDestroyed)
@@ -464,7 +457,7 @@ namespace UnityEngine
                     {
                         v = "";
                     }
-                    else if (t.IsArray && t.GetArrayRank() == 1)
+                    else if (t.IsArray)
                     {
                         v = Array.CreateInstance(t.GetElementType(), 0);
                     }
@@ -472,7 +465,7 @@ namespace UnityEngine
                     {
                         v = Activator.CreateInstance(t);
                     }
-                    else if (t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && Object.IsSerializableClass(t)
+                    else if (!t.IsAbstract && Object.IsSerializableClass(t)
                         && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                     {
                         v = Activator.CreateInstance(t, true);

@@ -10,46 +10,26 @@ namespace UnityEngine
         internal Transform mTransform;
         internal bool mActiveSelf = true;
         internal bool mKeepOnLoad;
-        private string mName;
         private string mTag = "Untagged";
         private int mLayer;
 
-        public GameObject(string name) : this(name, new Type[0])
+        public GameObject(string name)
         {
-        }
-
-        public GameObject(string name, params Type[] components)
-        {
-            mName = name;
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            mTransform = rect ? new RectTransform() : new Transform();
+            this.name = name;
+            mTransform = new Transform();
             mTransform.mGameObject = this;
             mComponents.Add(mTransform);
             EngineHost.kRoots.Add(this);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         // A bare object for Instantiate's copy: its components are added by the copy.
         internal GameObject(string name, bool activeSelf, string tag, int layer)
         {
-            mName = name;
+            this.name = name;
             mActiveSelf = activeSelf;
             mTag = tag;
             mLayer = layer;
             EngineHost.kRoots.Add(this);
-        }
-
-        internal override string GetName()
-        {
-            return mName;
-        }
-
-        internal override void SetName(string value)
-        {
-            mName = value;
         }
 
         public Transform transform
@@ -117,12 +97,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                if (GetComponent(r.m_Type0) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(r.m_Type0);
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -155,11 +132,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             Collect(found, false, false);
             return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -236,7 +208,7 @@ namespace UnityEngine
         {
             for (int i = path.Length - 1; i >= 0; i--, transform = transform.parent)
             {
-                if (transform == null || transform.gameObject.mName != path[i])
+                if (transform == null || transform.gameObject.name != path[i])
                 {
                     return false;
                 }

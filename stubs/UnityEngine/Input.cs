@@ -5,32 +5,21 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276
+        A = 97,
+        S = 115
     }
 
     public enum TouchPhase
     {
         Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
     public static class Input
@@ -58,19 +47,20 @@ namespace UnityEngine
             return kDown.Contains(key);
         }
 
+        // The host's mouse is the left button (0), the only one src/ asks for.
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && kMouseNow == 0;
+            return kMouseNow == 0;
         }
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && kMouseHeld;
+            return kMouseHeld;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return button == 0 && kMouseNow == 2;
+            return kMouseNow == 2;
         }
 
         // Frame start: the host's pending key and button changes take effect for this frame.

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Object (not the engine): names, ids, Instantiate's deep copy, Destroy and finding objects.
+// Stand-in for the Unity engine's Object (not the engine): names, null once destroyed, Instantiate's deep copy, Destroy and finding objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,11 +26,6 @@ namespace UnityEngine
         internal virtual void SetName(string value)
         {
             mName = value;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
 
         private static bool IsNull(Object o)
@@ -69,11 +64,6 @@ namespace UnityEngine
             return Clone(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, true, position, rotation);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             return Clone(original, parent, true, position, rotation);
@@ -89,11 +79,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation, parent);
@@ -101,14 +86,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (obj != null)
             {
-                EngineHost.ScheduleDestroy(obj, Time.time + t);
+                EngineHost.kDestroys.Add(obj);
             }
         }
 
@@ -120,13 +100,10 @@ namespace UnityEngine
             }
         }
 
+        // Keeps a root GameObject (the tween runner's) across scene loads.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-            if (go != null)
-            {
-                go.transform.root.gameObject.mKeepOnLoad = true;
-            }
+            ((GameObject)target).mKeepOnLoad = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -144,10 +121,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (go is T)
-                {
-                    found.Add(go as T);
-                }
                 foreach (Component c in go.mComponents)
                 {
                     if (c is T)
@@ -160,14 +133,10 @@ namespace UnityEngine
         }
 
         // Instantiate: copies the hierarchy of a GameObject (or of a component's object) and points
-        // references inside it at the copies; other objects are copied member by member.
+        // references inside it at the copies.
         private static Object Clone(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation)
         {
-            GameObject go = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
-            if (go == null)
-            {
-                return (Object)original.MemberwiseClone();
-            }
+            GameObject go = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<Component> sources = new List<Component>();
             EngineHost.kHold++;
@@ -311,15 +280,12 @@ namespace UnityEngine
             {
                 Array a = (Array)((Array)v).Clone();
                 map[v] = a;
-                if (a.Rank == 1)
+                for (int i = 0; i < a.Length; i++)
                 {
-                    for (int i = 0; i < a.Length; i++)
+                    object e = CopyValue(a.GetValue(i), map);
+                    if (e != kNotCopied)
                     {
-                        object e = CopyValue(a.GetValue(i), map);
-                        if (e != kNotCopied)
-                        {
-                            a.SetValue(e, i);
-                        }
+                        a.SetValue(e, i);
                     }
                 }
                 return a;

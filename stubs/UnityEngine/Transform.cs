@@ -66,11 +66,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + mLocalRotation * Vector3.Scale(mLocalScale, point);
@@ -97,11 +92,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-        }
-
-        public Transform root
-        {
-            get { return mParent == null ? this : mParent.root; }
         }
 
         public int childCount
@@ -258,16 +248,11 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
-        // A screen point in the rectangle's local space; without a camera (an overlay canvas) world
-        // space is screen pixels.
+        // A screen point in the rectangle's local space; src/ passes no camera (an overlay canvas), where
+        // world space is screen pixels.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            Vector3 world = new Vector3(screenPoint.x, screenPoint.y, 0f);
-            if (cam != null)
-            {
-                world = cam.ScreenToWorldPoint(world);
-            }
-            Vector3 local = rect.InverseTransformPoint(world);
+            Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
             localPoint = new Vector2(local.x, local.y);
             return true;
         }

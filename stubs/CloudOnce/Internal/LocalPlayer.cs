@@ -8,7 +8,7 @@ namespace CloudOnce.Internal
     {
         public string leaderboardID { get; set; }
         public long value { get; set; }
-        public DateTime date { get; set; }
+        public DateTime date { get; }
         public string formattedValue { get { return value.ToString(); } }
         public string userID { get; set; }
         public int rank { get; set; }

@@ -6,8 +6,8 @@ using UnityEngine.SocialPlatforms;
 namespace CloudOnce.Internal
 {
     /// <summary>
-    /// Only the local player is on the board: the best score submitted, stored under "leaderboard.ID"
-    /// as "score;dateTicks", with rank 1.
+    /// Only the local player is on the board: the best score submitted, stored under "leaderboard.ID",
+    /// with rank 1.
     /// </summary>
     public class UnifiedLeaderboard
     {
@@ -28,8 +28,7 @@ namespace CloudOnce.Internal
             LocalScore best = PlayerBest();
             if (best == null || score > best.value)
             {
-                LocalCloud.Set("leaderboard." + mId,
-                    score.ToString(CultureInfo.InvariantCulture) + ";" + DateTime.Now.Ticks.ToString(CultureInfo.InvariantCulture), true);
+                LocalCloud.Set("leaderboard." + mId, score.ToString(CultureInfo.InvariantCulture), true);
             }
             if (onComplete != null)
             {
@@ -57,11 +56,9 @@ namespace CloudOnce.Internal
             {
                 return null;
             }
-            string[] parts = entry.Split(';');
             LocalScore score = new LocalScore();
             score.leaderboardID = mId;
-            score.value = long.Parse(parts[0], CultureInfo.InvariantCulture);
-            score.date = new DateTime(long.Parse(parts[1], CultureInfo.InvariantCulture));
+            score.value = long.Parse(entry, CultureInfo.InvariantCulture);
             score.userID = Cloud.PlayerID;
             score.rank = 1;
             return score;

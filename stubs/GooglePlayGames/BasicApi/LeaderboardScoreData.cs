@@ -5,20 +5,16 @@ namespace GooglePlayGames.BasicApi
 {
     public enum LeaderboardStart
     {
-        TopScores,
         PlayerCentered,
     }
 
     public enum LeaderboardCollection
     {
         Public,
-        Social,
     }
 
     public enum LeaderboardTimeSpan
     {
-        Daily,
-        Weekly,
         AllTime,
     }
 

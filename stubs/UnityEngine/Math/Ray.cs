@@ -1,20 +1,7 @@
-// Stand-in for the Unity engine's Ray (not the engine): an origin and a normalized direction.
+// Stand-in for the Unity engine's Ray (not the engine): only the type; src/ makes rays but never reads them.
 namespace UnityEngine
 {
     public struct Ray
     {
-        public Vector3 origin;
-        public Vector3 direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + direction * distance;
-        }
     }
 }

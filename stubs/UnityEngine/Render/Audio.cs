@@ -7,7 +7,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.samples = lengthSamples;
-            clip.channels = channels;
             clip.frequency = frequency;
             return clip;
         }
@@ -27,8 +25,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
-        public bool mute;
         private bool mPlaying;
         private float mStartTime;
 
@@ -36,20 +32,13 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return mPlaying && clip != null && isActiveAndEnabled && (loop || pitch == 0f || Elapsed < clip.length); }
+            get { return mPlaying && clip != null && isActiveAndEnabled && (pitch == 0f || Elapsed < clip.length); }
         }
 
         /// <summary>Seconds into the clip.</summary>
         public float time
         {
-            get
-            {
-                if (!isPlaying)
-                {
-                    return 0f;
-                }
-                return loop && clip.length > 0f ? Elapsed % clip.length : Elapsed;
-            }
+            get { return isPlaying ? Elapsed : 0f; }
         }
 
         public int timeSamples { get { return clip != null ? (int)(time * clip.frequency) : 0; } }

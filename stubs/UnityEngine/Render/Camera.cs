@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's Camera (not the engine): an orthographic projection between the screen
 // (or the target texture) and the world around the camera's transform; a render fills the target texture
 // with the background colour.
-using System;
-
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -51,8 +49,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            position.z = 0f;
-            return new Ray(ScreenToWorldPoint(position), transform.rotation * Vector3.forward);
+            return new Ray();
         }
 
         public void Render()

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's 2D physics (Rigidbody2D, Collider2D, BoxCollider2D, Collision2D) and the
+// Stand-in for the Unity engine's 2D physics (Rigidbody2D, BoxCollider2D, Collision2D) and the
 // 3D Rigidbody (not the engine): bodies hold the values they are given, a kinematic one moves by its
 // velocity, nothing else is simulated and no collision is ever reported.
 namespace UnityEngine
@@ -18,20 +18,21 @@ namespace UnityEngine
         public float mass = 1f;
         public bool isKinematic;
 
-        /// <summary>Changes the velocity as one physics step (0.02 s) of the force would, or at once for an impulse.</summary>
+        /// <summary>A force (the only mode src/ uses here) changes the velocity as one physics step (0.02 s) would.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (!isKinematic)
             {
-                velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : 0.02f);
+                velocity += force / mass * 0.02f;
             }
         }
 
+        /// <summary>An impulse (the only mode src/ uses here) changes the angular velocity at once.</summary>
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
             if (!isKinematic)
             {
-                angularVelocity += torque / mass * (mode == ForceMode2D.Impulse ? 1f : 0.02f) * Mathf.Rad2Deg;
+                angularVelocity += torque / mass * Mathf.Rad2Deg;
             }
         }
 
@@ -55,21 +56,14 @@ namespace UnityEngine
     {
     }
 
-    public class Collider2D : Behaviour
+    public class BoxCollider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
         public Vector2 size = Vector2.one;
     }
 
     public class Collision2D
     {
-        private GameObject mGameObject;
-
-        public GameObject gameObject { get { return mGameObject; } }
+        public GameObject gameObject { get; }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
@@ -16,17 +15,12 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp = 1
     }
 
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
+        Point = 0
     }
 
     public class Texture : Object
@@ -39,7 +33,7 @@ namespace UnityEngine
         public int width { get { return mWidth; } }
         public int height { get { return mHeight; } }
         public TextureWrapMode wrapMode;
-        public FilterMode filterMode = FilterMode.Bilinear;
+        public FilterMode filterMode;
 
         internal void Allocate(int w, int h)
         {
@@ -78,30 +72,21 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
-        public int depth;
 
         public RenderTexture(int width, int height, int depth)
         {
             Allocate(width, height);
-            this.depth = depth;
-        }
-
-        public void Release()
-        {
         }
     }
 
     public class Texture2D : Texture
     {
-        public TextureFormat format;
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
         }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             mOpaque = textureFormat == TextureFormat.RGB24;
             Allocate(width, height);
         }
@@ -114,50 +99,24 @@ namespace UnityEngine
             }
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return Get(Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1));
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            for (int i = 0; i < width * height && i < colors.Length; i++)
-            {
-                Put(i, colors[i]);
-            }
-        }
-
-        public Color[] GetPixels()
-        {
-            Color[] colors = new Color[width * height];
-            for (int i = 0; i < colors.Length; i++)
-            {
-                colors[i] = Get(i);
-            }
-            return colors;
-        }
-
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
+        public void Apply()
         {
         }
 
-        /// <summary>Copies the source rect of RenderTexture.active to (destX, destY); nothing without an active one.</summary>
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        /// <summary>
+        /// Copies the source rect of RenderTexture.active to (destX, destY). src/ sets the active texture
+        /// first and reads from the corner (0, 0) to (0, 0), so only the rect's size is used.
+        /// </summary>
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             RenderTexture rt = RenderTexture.active;
-            if (rt == null)
+            int w = Math.Min((int)source.width, Math.Min(width, rt.width));
+            int h = Math.Min((int)source.height, Math.Min(height, rt.height));
+            for (int y = 0; y < h; y++)
             {
-                return;
-            }
-            for (int y = 0; y < (int)source.height; y++)
-            {
-                for (int x = 0; x < (int)source.width; x++)
+                for (int x = 0; x < w; x++)
                 {
-                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
-                    if (sx >= 0 && sy >= 0 && sx < rt.width && sy < rt.height && dx >= 0 && dy >= 0 && dx < width && dy < height)
-                    {
-                        Put(dy * width + dx, rt.Get(sy * rt.width + sx));
-                    }
+                    Put(y * width + x, rt.Get(y * rt.width + x));
                 }
             }
         }
