@@ -194,8 +194,8 @@ public static partial class GameScene
         Node("Dispatcher", null).AddComponent<Dispatcher>();
         Node("MenuExit", null).AddComponent<MenuExit>();
         OtherApps otherApps = Node("OtherApps", null).AddComponent<OtherApps>();
-        otherApps.apps.Add(App(OtherApps.AppType.Game, "Colour Jump", "https://example.org/apps/colour-jump"));
-        otherApps.apps.Add(App(OtherApps.AppType.App, "Daily Notes", "https://example.org/apps/daily-notes"));
+        otherApps.apps.Add(App(OtherApps.AppType.Game, "Sample Game", "https://example.org/apps/sample-game"));
+        otherApps.apps.Add(App(OtherApps.AppType.App, "Sample App", "https://example.org/apps/sample-app"));
         Screenshoter screenshoter = Node("Screenshoter", null).AddComponent<Screenshoter>();
         screenshoter.action.AddListener(game.ShowAchievements);
 
