@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -140,9 +139,9 @@ public static partial class GameScene
         return present;
     }
 
-    private static Useable PowerUp(string name, Transform parent, float y, string id, int price, int maxStack, string buyMessage, string refusal)
+    private static Useable PowerUp(string name, string label, Transform parent, float y, string id, int price, int maxStack, string buyMessage, string refusal)
     {
-        Button button = MakeButton(name, parent, 0f, y, null, Regex.Replace(name.Replace("Button", ""), "(?<=[a-z])(?=[A-Z])", " ").ToUpperInvariant());
+        Button button = MakeButton(name, parent, 0f, y, null, label);
         Useable useable = button.gameObject.AddComponent<Useable>();
         useable.ID = id;
         useable.button = button;
@@ -240,14 +239,14 @@ public static partial class GameScene
         shop.noAdOffer.Add(adFree.gameObject);
         shop.noAdCheckIcon.Add(Check(adFree).gameObject);
         shop.noAdIcon.Add(Rect("ShopAdFreeIcon", adFree.transform, -300f, 0f, 80f, 80f).gameObject.AddComponent<Image>().gameObject);
-        shop.noAdPrice.Add(Child(adFree, "Price"));
+        shop.noAdPrice.Add(StorePrice(adFree));
         shop.noAdButtons.Add(adFree.GetComponent<Button>());
         shop.noAdUseable = ShopUseable(adFree);
 
         ShopItem daily = ShopEntry("ShopDailyPackage", content, 60f, ShopItemUseages.DailyCoinPackage, 0, 0, "dailypackage", bm);
         shop.dailyCoinPackageUseable = ShopUseable(daily);
         shop.dailyCoinPackageOffer.Add(daily.gameObject);
-        shop.dailyCoinPackagePrice.Add(Child(daily, "Price"));
+        shop.dailyCoinPackagePrice.Add(StorePrice(daily));
         shop.dailyCoinPackageButton.Add(daily.GetComponent<Button>());
         shop.dailyCoinPackageCheckIcon.Add(Check(daily));
 
@@ -255,16 +254,16 @@ public static partial class GameScene
         ShopItem x2 = ShopEntry("ShopDailyPackageX2", x2Offer.transform, 0f, ShopItemUseages.DailyCoinPackageX2, 0, 0, "dailypackagex2", bm);
         shop.dailyCoinPackageX2Offer = x2Offer;
         shop.dailyCoinPackageX2JumpInJumpOut = x2.GetComponent<JumpInJumpOut>();
-        shop.dailyCoinPackageX2Price = Child(x2, "Price");
+        shop.dailyCoinPackageX2Price = StorePrice(x2);
         shop.dailyCoinPackageX2Button = x2.GetComponent<Button>();
         shop.dailyCoinPackageX2CheckIcon = Check(x2);
 
         shop.twitterShopItem = ShopEntry("ShopFollow", content, -300f, ShopItemUseages.TwitterFollow, 10, 50, null, bm);
-        shop.twitterPrice = Child(shop.twitterShopItem, "Coins");
+        shop.twitterPrice = shop.twitterShopItem.priceText.gameObject;
         shop.rateAppShopItem = ShopEntry("ShopRate", content, -480f, ShopItemUseages.RateApp, 10, 50, null, bm);
-        shop.rateAppPrice = Child(shop.rateAppShopItem, "Coins");
+        shop.rateAppPrice = shop.rateAppShopItem.priceText.gameObject;
         shop.installOtherAppShopItem = ShopEntry("ShopInstallApp", content, -660f, ShopItemUseages.InstallAnotherApp, 20, 100, null, bm);
-        shop.installOtherAppPrice = Child(shop.installOtherAppShopItem, "Coins");
+        shop.installOtherAppPrice = shop.installOtherAppShopItem.priceText.gameObject;
         shop.appLogoImage = Rect("AppLogo", shop.installOtherAppShopItem.transform, -300f, 0f, 100f, 100f).gameObject.AddComponent<Image>();
         shop.appNameText = Label("AppName", shop.installOtherAppShopItem.transform, 0f, 0f, "");
         return shop;
@@ -295,11 +294,6 @@ public static partial class GameScene
         iap.productId = productId;
         iap.priceText = Rect(name + "Price", button.transform, 300f, 0f, 200f, 80f).gameObject.AddComponent<Text>();
         iap.onPurchaseComplete.AddListener(item.Purchased);
-        iap.onPurchaseFailed.AddListener((product, reason) =>
-        {
-            bm.messageText.text = "PURCHASE FAILED";
-            bm.messageJumpInJumpOut.Show();
-        });
         return item;
     }
 
@@ -322,16 +316,9 @@ public static partial class GameScene
         return Rect(item.name + "Check", item.transform, 380f, 0f, 60f, 60f, false).gameObject.AddComponent<Image>();
     }
 
-    private static GameObject Child(ShopItem item, string suffix)
+    private static GameObject StorePrice(ShopItem item)
     {
-        for (int i = 0; i < item.transform.childCount; i++)
-        {
-            if (item.transform.GetChild(i).name == item.name + suffix)
-            {
-                return item.transform.GetChild(i).gameObject;
-            }
-        }
-        return null;
+        return item.GetComponent<IAPButton>().priceText.gameObject;
     }
 
     private static OtherApps.AppInfo App(OtherApps.AppType type, string name, string link)

@@ -84,13 +84,13 @@ public static partial class GameScene
         collapsablePanel.expandedPosition = new Vector2(440f, 100f);
         ScrollRect powerUpScroll = powerUpPanel.gameObject.AddComponent<ScrollRect>();
         PowerUpMenu powerUpMenu = powerUpPanel.gameObject.AddComponent<PowerUpMenu>();
-        Useable slowDown = PowerUp("SlowDownButton", powerUpPanel, 300f, "1", 10, 0, "SLOWED DOWN!", "CAN'T SLOW DOWN NOW");
+        Useable slowDown = PowerUp("SlowDownButton", "SLOW DOWN", powerUpPanel, 300f, "1", 10, 0, "SLOWED DOWN!", "CAN'T SLOW DOWN NOW");
         slowDown.gameObject.AddComponent<SlowDownPowerup>().useable = slowDown;
-        Useable extend = PowerUp("ExtendButton", powerUpPanel, 100f, "2", 15, 0, "WIDER BRICK!", "THE BRICK IS WIDE ENOUGH");
+        Useable extend = PowerUp("ExtendButton", "EXTEND", powerUpPanel, 100f, "2", 15, 0, "WIDER BRICK!", "THE BRICK IS WIDE ENOUGH");
         AddGameAction(extend, GameActionPowerup.GameAction.Extend);
-        Useable saveState = PowerUp("SaveStateButton", powerUpPanel, -100f, "3", 20, 1, "SAVED AT #", "BUILD HIGHER THAN 4 TO SAVE");
+        Useable saveState = PowerUp("SaveStateButton", "SAVE STATE", powerUpPanel, -100f, "3", 20, 1, "SAVED AT #", "BUILD HIGHER THAN 4 TO SAVE");
         AddGameAction(saveState, GameActionPowerup.GameAction.SaveState);
-        Useable compress = PowerUp("CompressButton", powerUpPanel, -300f, "4", 25, 1, "# BRICKS COMPRESSED", "BUILD AT LEAST 4 BRICKS TO COMPRESS");
+        Useable compress = PowerUp("CompressButton", "COMPRESS", powerUpPanel, -300f, "4", 25, 1, "# BRICKS COMPRESSED", "BUILD AT LEAST 4 BRICKS TO COMPRESS");
         AddGameAction(compress, GameActionPowerup.GameAction.Compress);
 
         ColorPaletteScreen paletteScreen = Rect("PaletteScreen", items, 0f, 0f, Screen.width, Screen.height).gameObject.AddComponent<ColorPaletteScreen>();

@@ -28,7 +28,6 @@ public static class SamplesScene
         camera.orthographicSize = 10.5f;
         camera.transform.position = new Vector3(0f, 0f, -10f);
         Camera fovCamera = Node("FovCamera", null).AddComponent<Camera>();
-        fovCamera.orthographic = false;
         fovCamera.gameObject.AddComponent<HorizontalFovSetter>().horizontalFov = 60f;
 
         RectTransform canvas = Rect("Canvas", null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
@@ -135,7 +134,6 @@ public static class SamplesScene
     {
         Mesh quad = new Mesh();
         quad.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) };
-        quad.triangles = new[] { 0, 2, 1, 0, 3, 2 };
         GameObject go = SpriteNode("PoolItem", prefabs, Vector3.zero).gameObject;
         go.AddComponent<MeshFilter>().sharedMesh = quad;
         go.AddComponent<MeshRenderer>();
@@ -150,7 +148,6 @@ public static class SamplesScene
     {
         ParticleSystem particles = Node(name, parent).AddComponent<ParticleSystem>();
         ParticleSystem.MainModule main = particles.main;
-        main.loop = false;
         main.startLifetime = 0.5f;
         ParticleEmitterSetting setting = particles.gameObject.AddComponent<ParticleEmitterSetting>();
         setting.targetParticleSystem = particles;

@@ -8,45 +8,29 @@ using UnityEngine;
 /// </summary>
 public class Dispatcher : MonoBehaviour
 {
-    private static Dispatcher kInstance;
-    private static readonly List<KeyValuePair<Dispatcher, Action>> kQueue = new List<KeyValuePair<Dispatcher, Action>>();
+    private static readonly List<Action> kQueue = new List<Action>();
 
-    /// <summary>
-    /// The work belongs to the dispatcher running when it was queued, or, when none runs yet, to
-    /// the next one that does.
-    /// </summary>
     public static void RunOnMainThread(Action action)
     {
         lock (kQueue)
         {
-            kQueue.Add(new KeyValuePair<Dispatcher, Action>(kInstance != null ? kInstance : null, action));
+            kQueue.Add(action);
         }
     }
 
-    private void Awake()
-    {
-        kInstance = this;
-    }
-
-    /// <summary>
-    /// Work queued while this runs waits for the next frame. Work left by a dispatcher that is gone
-    /// (an earlier scene's) is dropped.
-    /// </summary>
+    /// <summary>Work queued while this runs waits for the next frame.</summary>
     private void Update()
     {
-        List<KeyValuePair<Dispatcher, Action>> queued;
+        List<Action> queued;
         lock (kQueue)
         {
-            queued = new List<KeyValuePair<Dispatcher, Action>>(kQueue);
+            queued = new List<Action>(kQueue);
             kQueue.Clear();
         }
 
-        foreach (KeyValuePair<Dispatcher, Action> item in queued)
+        foreach (Action action in queued)
         {
-            if (ReferenceEquals(item.Key, null) || ReferenceEquals(item.Key, this))
-            {
-                item.Value();
-            }
+            action();
         }
     }
 }

@@ -196,7 +196,7 @@ public class ProgressTests
         for (int i = 0; i < 90; i++)
         {
             TestHost.Run("wait 0.02");
-            least = Mathf.Min(least, notifier.jumpInJumpOut.canvasGroup.alpha);
+            least = System.Math.Min(least, notifier.jumpInJumpOut.canvasGroup.alpha);
         }
         Assert.True(notifier.visible);
         Assert.InRange(least, notifier.minVisibility - 0.001f, 0.99f);

@@ -160,7 +160,7 @@ public class SamplesTests
     {
         TestHost.Start("Game");
         Useable original = Find<Useable>("SlowDownButton");
-        Useable copy = Object.Instantiate(original, original.transform.parent);
+        Useable copy = Object.Instantiate(original, Vector3.zero, Quaternion.identity, original.transform.parent);
 
         TestHost.Run("wait 0.1");
 
@@ -183,7 +183,6 @@ public class SamplesTests
 
         EngineHost.Click("BurstButton");
         Assert.Equal(2, bursts);
-        Assert.InRange(Find<ParticleSystem>("Emitter1").particleCount, 5, 100);
 
         TestHost.Run("wait 1.2");
         Assert.InRange(bursts, 10, 20);

@@ -27,15 +27,24 @@ public static class TestHost
     /// </summary>
     public static string Run(params string[] commands)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        return Capture(() =>
         {
             foreach (string command in commands)
             {
                 Program.Run(command);
             }
+        });
+    }
+
+    /// <summary>What the action printed.</summary>
+    public static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
         }
         finally
         {

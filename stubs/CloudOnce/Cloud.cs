@@ -7,12 +7,10 @@ namespace CloudOnce
 {
     /// <summary>
     /// Everything answers at once. Initialize reads the local cloud file, signs the local player in
-    /// (OnSignedInChanged(true)), raises OnInitializeComplete, then loads the cloud (OnCloudLoadComplete(true)).
+    /// and loads the cloud (OnCloudLoadComplete(true)).
     /// </summary>
     public static class Cloud
     {
-        public static event Action OnInitializeComplete;
-        public static event Action<bool> OnSignedInChanged;
         public static event Action<bool> OnCloudLoadComplete;
 
         public static bool IsSignedIn
@@ -34,7 +32,6 @@ namespace CloudOnce
         {
             LocalCloud.Load();
             SignIn(false);
-            LocalCloud.Raise(OnInitializeComplete);
             LoadCloud();
         }
 
@@ -44,7 +41,6 @@ namespace CloudOnce
             {
                 LocalCloud.signedIn = true;
                 Console.WriteLine("Cloud: signed in as " + PlayerDisplayName);
-                LocalCloud.Raise(OnSignedInChanged, true);
             }
             if (autoCloudLoad)
             {

@@ -5,7 +5,6 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
         OutQuad,
         InOutQuad,
@@ -20,7 +19,7 @@ namespace DG.Tweening.Core.Easing
     public static class EaseManager
     {
         /// <summary>
-        /// Eased fraction (0..1) of time over duration. Unset falls back to the default ease, OutQuad.
+        /// Eased fraction (0..1) of time over duration. An ease without its own case is OutQuad.
         /// </summary>
         public static float Evaluate(Ease easeType, float time, float duration)
         {

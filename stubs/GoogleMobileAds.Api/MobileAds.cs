@@ -42,7 +42,6 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition
     {
-        Top,
     }
 
     public class Reward : EventArgs

@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 {
     /// <summary>
     /// On Start it shows the product's price in priceText and hooks its Button's click to PurchaseProduct.
-    /// A purchase answers unpaid (onPurchaseFailed with PaymentDeclined) unless
+    /// A purchase answers unpaid (it prints the refusal and gives nothing) unless
     /// CodelessIAPStoreListener.PayNextPurchase was set by a test (onPurchaseComplete with the product).
     /// </summary>
     [RequireComponent(typeof(Button))]
@@ -18,16 +18,10 @@ namespace UnityEngine.Purchasing
         {
         }
 
-        [Serializable]
-        public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason>
-        {
-        }
-
         private static int kTransactions;
 
         public string productId;
         public OnPurchaseCompletedEvent onPurchaseComplete;
-        public OnPurchaseFailedEvent onPurchaseFailed;
         public Text priceText;
 
         void Start()
@@ -44,8 +38,7 @@ namespace UnityEngine.Purchasing
             Product product = CodelessIAPStoreListener.Instance.GetProduct(productId);
             if (!CodelessIAPStoreListener.PayNextPurchase)
             {
-                Console.WriteLine("Store: purchase of " + productId + " failed: " + PurchaseFailureReason.PaymentDeclined);
-                onPurchaseFailed.Invoke(product, PurchaseFailureReason.PaymentDeclined);
+                Console.WriteLine("Store: purchase of " + productId + " failed: PaymentDeclined");
                 return;
             }
             CodelessIAPStoreListener.PayNextPurchase = false;

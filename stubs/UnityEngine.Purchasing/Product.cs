@@ -6,11 +6,6 @@ namespace UnityEngine.Purchasing
         Consumable,
     }
 
-    public enum PurchaseFailureReason
-    {
-        PaymentDeclined,
-    }
-
     public class ProductMetadata
     {
         public decimal localizedPrice { get; internal set; }

@@ -13,15 +13,9 @@ namespace CloudOnce.Internal
         public string userID { get; set; }
         public int rank { get; set; }
 
+        // Scores are submitted through the leaderboard; the interface asks for the member.
         public void ReportScore(Action<bool> callback)
         {
-            new UnifiedLeaderboard(leaderboardID).SubmitScore(value, result =>
-            {
-                if (callback != null)
-                {
-                    callback(result.Result);
-                }
-            });
         }
     }
 

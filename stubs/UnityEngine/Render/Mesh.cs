@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Mesh, MeshFilter and CombineInstance (not the engine): a mesh keeps its
-// vertices (triangles are not kept, as nothing reads them); CombineMeshes appends the instances' vertices.
+// vertices; CombineMeshes appends the instances' vertices.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public Vector3[] vertices { set { mVertices = (Vector3[])value.Clone(); } }
         public int vertexCount { get { return mVertices.Length; } }
-        public int[] triangles { set { } }
 
         /// <summary>Every instance's vertices, moved by its matrix when useMatrices.</summary>
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)

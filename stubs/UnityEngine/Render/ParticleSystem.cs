@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine's ParticleSystem (not the engine): counts what it emits. Emit adds particles at
-// once and each lives its start lifetime. Nothing is drawn.
-using System.Collections.Generic;
+// Stand-in for the Unity engine's ParticleSystem (not the engine): its modules hold their values; Emit draws
+// nothing.
 
 namespace UnityEngine
 {
@@ -36,7 +35,6 @@ namespace UnityEngine
 
             internal MainModule(ParticleSystem system) { mSystem = system; }
 
-            public bool loop { set { } }
             public MinMaxCurve startLifetime { get { return mSystem.mStartLifetime; } set { mSystem.mStartLifetime = value; } }
             public MinMaxGradient startColor { get { return mSystem.mStartColor; } set { mSystem.mStartColor = value; } }
         }
@@ -53,26 +51,12 @@ namespace UnityEngine
         private MinMaxCurve mStartLifetime = 5f;
         private MinMaxGradient mStartColor = Color.white;
         private float mRadius = 1f;
-        private List<float> mDeaths = new List<float>();
 
         public MainModule main { get { return new MainModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
 
-        public int particleCount
-        {
-            get
-            {
-                mDeaths.RemoveAll(d => d <= Time.time);
-                return mDeaths.Count;
-            }
-        }
-
         public void Emit(int count)
         {
-            for (int i = 0; i < count; i++)
-            {
-                mDeaths.Add(Time.time + mStartLifetime.constantMax);
-            }
         }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's Texture, Texture2D and RenderTexture (not the engine): RGBA8 pixels in
-// memory, rows from the bottom; EncodeToPNG writes a real PNG.
+// memory, rows from the bottom; EncodeToPNG writes a real PNG through the PNG package.
 using System;
-using System.IO;
-using System.IO.Compression;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -20,7 +19,6 @@ namespace UnityEngine
 
     public enum FilterMode
     {
-        Point = 0
     }
 
     public class Texture : Object
@@ -124,56 +122,12 @@ namespace UnityEngine
         /// <summary>An 8-bit RGBA PNG, top row first.</summary>
         public byte[] EncodeToPNG()
         {
-            MemoryStream raw = new MemoryStream();
-            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+            PngBuilder png = PngBuilder.Create(width, height, true);
+            for (int i = 0; i < width * height; i++)
             {
-                for (int y = height - 1; y >= 0; y--)
-                {
-                    z.WriteByte(0);
-                    z.Write(mPixels, y * width * 4, width * 4);
-                }
+                png.SetPixel(new Pixel(mPixels[i * 4], mPixels[i * 4 + 1], mPixels[i * 4 + 2], mPixels[i * 4 + 3], false), i % width, height - 1 - i / width);
             }
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] header = new byte[13];
-            BigEndian(header, 0, (uint)width);
-            BigEndian(header, 4, (uint)height);
-            header[8] = 8;
-            header[9] = 6;
-            WriteChunk(png, "IHDR", header);
-            WriteChunk(png, "IDAT", raw.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static void WriteChunk(Stream s, string type, byte[] data)
-        {
-            byte[] chunk = new byte[data.Length + 12];
-            BigEndian(chunk, 0, (uint)data.Length);
-            for (int i = 0; i < 4; i++)
-            {
-                chunk[4 + i] = (byte)type[i];
-            }
-            Array.Copy(data, 0, chunk, 8, data.Length);
-            uint crc = 0xFFFFFFFFu;
-            for (int i = 4; i < data.Length + 8; i++)
-            {
-                crc ^= chunk[i];
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-                }
-            }
-            BigEndian(chunk, data.Length + 8, ~crc);
-            s.Write(chunk, 0, chunk.Length);
-        }
-
-        private static void BigEndian(byte[] b, int at, uint v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
+            return png.Save();
         }
     }
 }
