@@ -14,7 +14,7 @@ public static partial class GameScene
 {
     private const float OrthographicSize = 10.5f;
 
-    private static Sprite kSprite;
+    internal static Sprite kSprite;
     private static AudioClip kClick;
     private static Transform kPrefabs;
 
@@ -360,7 +360,7 @@ public static partial class GameScene
         present.UsePresent(true);
     }
 
-    private static GameObject Node(string name, Transform parent, bool active = true)
+    internal static GameObject Node(string name, Transform parent, bool active = true)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
@@ -369,7 +369,7 @@ public static partial class GameScene
     }
 
     // A UI rectangle centred on its parent's centre, at (x, y) in pixels.
-    private static RectTransform Rect(string name, Transform parent, float x, float y, float w, float h, bool active = true)
+    internal static RectTransform Rect(string name, Transform parent, float x, float y, float w, float h, bool active = true)
     {
         GameObject go = new GameObject(name);
         RectTransform rect = go.AddComponent<RectTransform>();
@@ -442,7 +442,7 @@ public static partial class GameScene
         return notifier;
     }
 
-    private static Sprite MakeSprite(float pixelsPerUnit)
+    internal static Sprite MakeSprite(float pixelsPerUnit)
     {
         Texture2D texture = new Texture2D(1, 1);
         texture.SetPixel(0, 0, Color.white);
@@ -450,7 +450,7 @@ public static partial class GameScene
         return Sprite.Create(texture, new UnityEngine.Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f), pixelsPerUnit);
     }
 
-    private static SpriteRenderer SpriteObject(string name, Transform parent, Vector3 position, Vector3 scale, Color color)
+    internal static SpriteRenderer SpriteObject(string name, Transform parent, Vector3 position, Vector3 scale, Color color)
     {
         SpriteRenderer sprite = Node(name, parent).AddComponent<SpriteRenderer>();
         sprite.sprite = kSprite;

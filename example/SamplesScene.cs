@@ -4,23 +4,20 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static GameScene;
 
 /// <summary>
 /// The scene "Samples" as its scene file would hold it: the reusable components that the game's
 /// objects don't carry, and the soft-mask samples, each on an object and wired in the inspector.
 /// Art is a blank placeholder; prefabs are templates under the inactive "Prefabs" object. The UI
 /// is an overlay canvas (1 unit a screen pixel); the world objects are seen by the main camera.
+/// Objects, rects and sprites are made with the scene "Game"'s helpers and its placeholder sprite.
 /// </summary>
 public static class SamplesScene
 {
-    private static Sprite kSprite;
-
     public static void Build()
     {
-        Texture2D texture = new Texture2D(1, 1);
-        texture.SetPixel(0, 0, Color.white);
-        texture.Apply();
-        kSprite = Sprite.Create(texture, new UnityEngine.Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f), 1f);
+        kSprite = MakeSprite(1f);
         Transform prefabs = Node("Prefabs", null, false).transform;
 
         Camera camera = Node("Main Camera", null).AddComponent<Camera>();
@@ -53,7 +50,11 @@ public static class SamplesScene
         Label("TooltipText", tooltip, 0f, 0f, "Drag the window");
         window.gameObject.AddComponent<Tooltip>().tooltip = tooltip;
         MovementToRigidbody2D movement = window.gameObject.AddComponent<MovementToRigidbody2D>();
-        movement.onUpdateMovement.AddListener(window.gameObject.AddComponent<Vector2ChangeFilter>().NewValues);
+        Vector2ChangeFilter filter = window.gameObject.AddComponent<Vector2ChangeFilter>();
+        movement.onUpdateMovement.AddListener(filter.NewValues);
+        Text changesText = Label("VelocityChangesText", canvas, 0f, -250f, "");
+        int changes = 0;
+        filter.onChanged.AddListener(() => changesText.text = "Velocity changes: " + ++changes);
         RectTransform content = Rect("Content", window, 0f, 0f, 600f, 800f);
 
         Toggle maskToggle = Rect("MaskToggle", canvas, -400f, 700f, 80f, 80f).gameObject.AddComponent<Toggle>();
@@ -71,7 +72,7 @@ public static class SamplesScene
         generator.itemPrefab = ItemPrefab(prefabs);
         generator.GetComponent<Button>().onClick.AddListener(generator.Generate);
 
-        // The remaining components: swipes over the bottom of the screen, a counting number, a
+        // The remaining components: swipes anywhere on the screen, a counting number, a
         // colour-changing image and the buttons that pop pooled objects, play a pooled sound, burst
         // particles and rotate on a beat.
         RectTransform swipeArea = Rect("SwipeArea", canvas, 0f, 0f, 0f, 400f);
@@ -105,9 +106,11 @@ public static class SamplesScene
         emitters.particleEmitterSettingArray = new[] { Emitter("Emitter1", emitters.transform), Emitter("Emitter2", emitters.transform) };
         Text burstText = Label("BurstText", canvas, 120f, -650f, "");
         emitters.onParticlesFinished.AddListener(() => burstText.text = "Particles finished");
-        MakeButton("BurstButton", canvas, 120f, -550f, "Burst").onClick.AddListener(emitters.Burst);
+        Button burstButton = MakeButton("BurstButton", canvas, 120f, -550f, "Burst");
+        burstButton.onClick.AddListener(() => burstText.text = "");
+        burstButton.onClick.AddListener(emitters.Burst);
 
-        ActionRotator rotator = SpriteNode("Rotator", null, new Vector3(0f, -6f, 0f)).gameObject.AddComponent<ActionRotator>();
+        ActionRotator rotator = SpriteObject("Rotator", null, new Vector3(0f, -6f, 0f), Vector3.one, Color.white).gameObject.AddComponent<ActionRotator>();
         MakeButton("RotateButton", canvas, 360f, -550f, "Rotate").onClick.AddListener(() => rotator.Rotate());
 
         GameObject colorParticles = Node("ColorParticles", null);
@@ -136,7 +139,7 @@ public static class SamplesScene
         Mesh quad = new Mesh();
         quad.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) };
         quad.triangles = new[] { 0, 2, 1, 0, 3, 2 };
-        GameObject go = SpriteNode("PoolItem", prefabs, Vector3.zero).gameObject;
+        GameObject go = SpriteObject("PoolItem", prefabs, Vector3.zero, Vector3.one, Color.white).gameObject;
         go.AddComponent<MeshFilter>().sharedMesh = quad;
         go.AddComponent<MeshRenderer>();
         go.AddComponent<SpawnRotator>();
@@ -163,25 +166,9 @@ public static class SamplesScene
         rope.transform.position = position;
         for (int i = 0; i < 5; i++)
         {
-            SpriteNode(name + "Segment" + (i + 1), rope.transform, new Vector3(0f, -0.6f * i, 0f)).gameObject.AddComponent<Rigidbody2D>();
+            SpriteObject(name + "Segment" + (i + 1), rope.transform, new Vector3(0f, -0.6f * i, 0f), Vector3.one, Color.white).gameObject.AddComponent<Rigidbody2D>();
         }
         return rope.AddComponent<Rope>();
-    }
-
-    private static GameObject Node(string name, Transform parent, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
-    private static RectTransform Rect(string name, Transform parent, float x, float y, float w, float h, bool active = true)
-    {
-        RectTransform rect = Node(name, parent, active).AddComponent<RectTransform>();
-        rect.anchoredPosition = new Vector2(x, y);
-        rect.sizeDelta = new Vector2(w, h);
-        return rect;
     }
 
     private static Text Label(string name, Transform parent, float x, float y, string text)
@@ -197,13 +184,5 @@ public static class SamplesScene
         rect.gameObject.AddComponent<Image>().sprite = kSprite;
         Label(name + "Label", rect, 0f, 0f, text);
         return rect.gameObject.AddComponent<Button>();
-    }
-
-    private static SpriteRenderer SpriteNode(string name, Transform parent, Vector3 localPosition)
-    {
-        SpriteRenderer sprite = Node(name, parent).AddComponent<SpriteRenderer>();
-        sprite.sprite = kSprite;
-        sprite.transform.localPosition = localPosition;
-        return sprite;
     }
 }

@@ -8,12 +8,17 @@ public class MovementToRigidbody2D : MonoBehaviour
 
     private Vector2 lastPosition;
 
+    private void Start()
+    {
+        lastPosition = transform.position;
+    }
+
     private void Update()
     {
         Debug.Log(transform.position.y);
         var newPos = new Vector2(transform.position.x, transform.position.y);
         // Position change since the last frame, turned into units per second below. For example,
-        // 0.1 in 0.02 s gives 5. On the first frame lastPosition is zero.
+        // 0.1 in 0.02 s gives 5. On the first frame lastPosition is where the object started.
         var velocity = newPos - lastPosition;
         lastPosition = newPos;
         Debug.Log(velocity);

@@ -166,9 +166,8 @@ public class ParticleEmitterSetting : MonoBehaviour
                 }
             }
 
-            // Adds the maximum lifetime once per burst, so 5 bursts with lifetime 2 wait 10 s
-            // after the loop.
-            maxWaitTime += targetParticleSystem.main.startLifetime.constantMax;
+            // The longest maximum lifetime of the bursts, waited after the last one.
+            maxWaitTime = Mathf.Max(maxWaitTime, targetParticleSystem.main.startLifetime.constantMax);
         }
 
         yield return new WaitForSeconds(maxWaitTime);

@@ -65,10 +65,10 @@ public class ParticleEmitterSettingsGroup : MonoBehaviour
     public void RegisterFinishedParticleSystem()
     {
         finishedParticleSystems++;
-        // The counter resets only in OnEnable. A second Burst without a disable keeps counting,
-        // and every report at or past the array length raises the event again.
+        // The counter starts again once every emitter has reported, so each Burst reports once.
         if (finishedParticleSystems >= particleEmitterSettingArray.Length)
         {
+            finishedParticleSystems = 0;
             onParticlesFinished.Invoke();
         }
     }

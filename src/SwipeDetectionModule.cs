@@ -64,10 +64,10 @@ public class SwipeDetectionModule : MonoBehaviour
 	SwipeDirection swipeDirection;
 
 	/// <summary>
-	/// The dot product with a unit vector exceeds 0.25 within about 75.5 degrees of an axis, so
-	/// diagonals match two directions. The first matching dictionary entry wins.
+	/// The dot product with a unit vector exceeds 0.7071 only within 45 degrees of an axis, so a
+	/// swipe matches the one direction nearest to it.
 	/// </summary>
-	const float fourDirAngle = 0.25f;
+	const float fourDirAngle = 0.7071f;
 
 	const float defaultDPI = 72f; //72 is standard value that Input.dpi returns
 	const float dpcmFactor = 2.54f;
@@ -253,8 +253,8 @@ public class SwipeDetectionModule : MonoBehaviour
 			}
 			
 			swipeEndTime = Time.time;
-			// The vector is multiplied by the elapsed seconds: (200, 0) over 0.5 s gives (100, 0).
-			swipeVelocity = currentSwipe * (swipeEndTime - swipeStartTime);
+			// The vector is divided by the elapsed seconds: (200, 0) over 0.5 s gives (400, 0).
+			swipeVelocity = currentSwipe / (swipeEndTime - swipeStartTime);
 			
 			Debug.Log(swipeVelocity);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using DG.Tweening;
 using SoftMasking;
 using SoftMasking.Samples;
@@ -27,16 +26,17 @@ public class SamplesTests
         TestHost.Start("Samples");
         SwipeDetectionModule swipe = Find<SwipeDetectionModule>("SwipeArea");
         List<SwipeDetectionModule.SwipeDirection> swipes = new List<SwipeDetectionModule.SwipeDirection>();
-        List<Vector2> rights = new List<Vector2>();
+        List<Vector2> ups = new List<Vector2>();
         swipe.onSwiped.AddListener((direction, vector) => swipes.Add(direction));
-        swipe.onSwipedRight.AddListener(rights.Add);
+        swipe.onSwipedUp.AddListener(ups.Add);
 
         TestHost.Run("mouse 100 300 down", "wait 0.2", "mouse 110 300 hold");
         Assert.Empty(swipes);
 
-        TestHost.Run("mouse 400 300 hold", "mouse 400 300 up");
-        Assert.Equal(new[] { SwipeDetectionModule.SwipeDirection.Right }, swipes);
-        Assert.Equal(new Vector2(300f, 0f), rights[0]);
+        TestHost.Run("mouse 200 600 hold", "mouse 200 600 up");
+        Assert.Equal(new[] { SwipeDetectionModule.SwipeDirection.Up }, swipes);
+        Assert.Equal(new Vector2(100f, 300f), ups[0]);
+        Assert.InRange(SwipeDetectionModule.swipeVelocity.y, 300f / 0.25f, 300f / 0.2f);
     }
 
     [Fact]
@@ -65,21 +65,19 @@ public class SamplesTests
     {
         TestHost.Start("Samples");
         Vector2 velocity = Vector2.one;
-        int changes = 0;
-        TestHost.Run("wait 0.1");
+        Text changes = Find<Text>("VelocityChangesText");
         Find<MovementToRigidbody2D>("Window").onUpdateMovement.AddListener(v => velocity = v);
-        Find<Vector2ChangeFilter>("Window").onChanged.AddListener(() => changes++);
 
         TestHost.Run("wait 0.5");
         Assert.Equal(Vector2.zero, velocity);
-        Assert.Equal(0, changes);
+        Assert.Equal("", changes.text);
 
         TestHost.Run("drag Window 30 0");
         Assert.InRange(velocity.x, 1799f, 1801f);
-        Assert.Equal(1, changes);
+        Assert.Equal("Velocity changes: 1", changes.text);
 
         TestHost.Run("wait 0.5");
-        Assert.Equal(2, changes);
+        Assert.Equal("Velocity changes: 2", changes.text);
     }
 
     [Fact]
@@ -175,22 +173,32 @@ public class SamplesTests
     {
         TestHost.Start("Samples");
         ParticleEmitterSettingsGroup group = Object.FindObjectOfType<ParticleEmitterSettingsGroup>();
+        Text text = Find<Text>("BurstText");
         int bursts = 0;
+        int finished = 0;
         foreach (ParticleEmitterSetting emitter in group.particleEmitterSettingArray)
         {
             emitter.onBurstIteration.AddListener(() => bursts++);
         }
+        group.onParticlesFinished.AddListener(() => finished++);
 
         EngineHost.Click("BurstButton");
         Assert.Equal(2, bursts);
         Assert.InRange(Find<ParticleSystem>("Emitter1").particleCount, 5, 100);
 
-        TestHost.Run("wait 1.2");
-        Assert.InRange(bursts, 10, 20);
-        Assert.Equal("", Find<Text>("BurstText").text);
+        TestHost.Run("wait 0.3");
+        Assert.Equal("", text.text);
 
-        TestHost.Run("wait 5");
-        Assert.Equal("Particles finished", Find<Text>("BurstText").text);
+        // At most 10 bursts 0.1 s apart, then the 0.5 s lifetime.
+        TestHost.Run("wait 1.5");
+        Assert.InRange(bursts, 10, 20);
+        Assert.Equal("Particles finished", text.text);
+
+        TestHost.Run("click BurstButton");
+        Assert.Equal("", text.text);
+        TestHost.Run("wait 1.8");
+        Assert.Equal(2, finished);
+        Assert.Equal("Particles finished", text.text);
     }
 
     [Fact]
@@ -199,7 +207,7 @@ public class SamplesTests
         TestHost.Start("Samples");
         GameObject window = GameObject.Find("Window");
         Transform content = GameObject.Find("Content").transform;
-        Assert.InRange(Find<Camera>("FovCamera").fieldOfView, 106.66f, 106.67f);
+        Assert.InRange(Find<Camera>("FovCamera").fieldOfView, 91.49f, 91.50f);
 
         TestHost.Run("click GenerateButton", "click GenerateButton", "drag Window 30 -20", "click MaskToggle");
         Assert.Equal(5, content.childCount);
@@ -234,21 +242,14 @@ public class SamplesTests
         Assert.Equal(new Vector2(0f, 200f), window.anchoredPosition);
         Assert.Equal(new Vector2(0f, 960f), window.FlyOut(canvas).Top(0.5f));
 
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        string output = TestHost.Capture(() =>
         {
             Android.ShowToast("Not on this platform");
             Assert.Equal(0, Game.ElapsedTimeSinceReboot());
             EngineHost.Platform = RuntimePlatform.Android;
             Android.ShowToast("Saved");
             Assert.True(Game.ElapsedTimeSinceReboot() > 0);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Equal("Toast: Saved" + Environment.NewLine, output.ToString());
+        });
+        Assert.Equal("Toast: Saved" + Environment.NewLine, output);
     }
 }

@@ -27,15 +27,26 @@ public static class TestHost
     /// </summary>
     public static string Run(params string[] commands)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        return Capture(() =>
         {
             foreach (string command in commands)
             {
                 Program.Run(command);
             }
+        });
+    }
+
+    /// <summary>
+    /// Runs the code and returns what was printed meanwhile.
+    /// </summary>
+    public static string Capture(Action code)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            code();
         }
         finally
         {

@@ -16,8 +16,9 @@ namespace SoftMasking.Samples
 
         public void Update()
         {
-            // fieldOfView is vertical, so divide by aspect: 90 at aspect 2 gives 45.
-            _camera.fieldOfView = horizontalFov / _camera.aspect;
+            // fieldOfView is vertical; the tangents of the half angles divide by aspect: 90 at
+            // aspect 2 gives 53.13.
+            _camera.fieldOfView = 2f * Mathf.Rad2Deg * (float)System.Math.Atan(System.Math.Tan(horizontalFov * Mathf.Deg2Rad / 2f) / _camera.aspect);
         }
     }
 }
