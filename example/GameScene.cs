@@ -339,7 +339,7 @@ public static partial class GameScene
         autoCloseToggle.onValueChanged.AddListener(on => bm.SaveCollapsePanelState());
         foreach (Useable powerUp in new[] { slowDown, extend, saveState, compress })
         {
-            powerUp.button.onClick.AddListener(bm.AutoCloseCollapsePanel);
+            powerUp.onPurchased.AddListener(bm.AutoCloseCollapsePanel);
         }
     }
 

@@ -384,7 +384,8 @@ public class BrickManager : MonoBehaviour
                 bricks[i].SpriteRenderer.color = GetColorByBrickNumber(i);
             }
 
-            if (mBrickToBrokeBrickConnection.ContainsKey(bricks[i]))
+            // A cut piece that has shrunk away is destroyed and keeps no colour.
+            if (mBrickToBrokeBrickConnection.ContainsKey(bricks[i]) && mBrickToBrokeBrickConnection[bricks[i]] != null)
             {
                 mBrickToBrokeBrickConnection[bricks[i]].SpriteRenderer.color = bricks[i].SpriteRenderer.color;
             }
@@ -695,6 +696,8 @@ public class BrickManager : MonoBehaviour
         RefreshUseables();
         averageMarkerLine.BrokeLineReset();
         yourBestMarkerLine.BrokeLineReset();
+        // A new run starts under a best that stands still, so passing it fires again.
+        yourBestMarkerLine.SetScore(yourBestMarkerLine.Score, true);
         Game.Instance.AnalyticsGameStart();
     }
 
@@ -746,8 +749,12 @@ public class BrickManager : MonoBehaviour
         for (int i = bricks.Count - 1; i > mLastRealGroundBrick; i--)
         {
             bricks[i].Dissolve();
+            // Ground bricks from a compression are removed too, but were never counted.
+            if (!bricks[i].groundBrick)
+            {
+                playerBrickCounter--;
+            }
             bricks.RemoveAt(i);
-            playerBrickCounter--;
 
             // mSavedStateBrickIndex holds the index of the brick that was moving when the state
             // was saved. Removing it here, and creating a new brick after it, restores the tower
@@ -880,8 +887,11 @@ public class BrickManager : MonoBehaviour
         for (int i = bricks.Count - 1; i > mLastRealGroundBrick; i--)
         {
             bricks[i].Dissolve();
+            if (!bricks[i].groundBrick)
+            {
+                playerBrickCounter--;
+            }
             bricks.RemoveAt(i);
-            playerBrickCounter--;
 
             if (mSavedStateAtScore > 0 && mSavedStateBrickIndex >= i)
             {
@@ -1423,12 +1433,12 @@ public class BrickManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A new random sound is picked only at the start of a streak, so a perfect streak keeps one
-    /// sound while the pitch rises.
+    /// A new random sound is picked only on a cut and at the start of a streak, so a perfect streak
+    /// keeps one sound while the pitch rises.
     /// </summary>
     private void PlayBrickStackSound()
     {
-        if (mPerfectInRow == 1)
+        if (mPerfectInRow <= 1)
         {
             lastBrickStackSound = sounds.Random();
         }
@@ -1436,13 +1446,12 @@ public class BrickManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A miss counts toward the misplaced streak and restarts the perfect count at 1, not 0. The
-    /// cut brick is treated as the first of a new streak.
+    /// A miss counts toward the misplaced streak and ends the perfect streak.
     /// </summary>
     private void BreakFlow()
     {
         mMissplacedInRow++;
-        mPerfectInRow = 1;
+        mPerfectInRow = 0;
         mPitch = 1f;
 
         CloudOnce.Achievements.InRow10.ResetLocalState();
@@ -1580,7 +1589,7 @@ public class BrickManager : MonoBehaviour
                 brokenRigidbody.gravityScale = gravityScale;
                 if (showDieAnimation)
                 {
-                    brokeUpBrick.transform.DOScale(0f, resizeDuration).OnComplete(() => { Destroy(brokeUpBrick); });
+                    brokeUpBrick.transform.DOScale(0f, resizeDuration).OnComplete(() => { Destroy(brokeUpBrick.gameObject); });
                 }
             }
             else
@@ -1778,11 +1787,16 @@ public class BrickManager : MonoBehaviour
 
     #region POWER UPS
     /// <summary>
-    /// Lowers the speed by 0.2 for each use with no lower bound, so repeated use can make it zero
-    /// or negative. Tween durations are divided by it.
+    /// Lowers the speed by 0.2 for each use; a use that would take it to zero or below is refused.
+    /// Tween durations are divided by it.
     /// </summary>
-    public void SlowDown(Useable useable)
+    public bool SlowDown(Useable useable)
     {
+        // 0.001 absorbs the float error of the 0.2 steps: five uses from 1 leave 3e-8, not 0.
+        if (mCurrentSpeedMultiplicator - 0.2f < 0.001f)
+        {
+            return false;
+        }
         mCurrentSpeedMultiplicator -= 0.2f;
 
         Analytics.CustomEvent("UsePowerup", new Dictionary<string, object>()
@@ -1798,6 +1812,7 @@ public class BrickManager : MonoBehaviour
                     { "currentStackCount", useable.StackCount},
                     { "powerupType", "SlowDown" }
                 });
+        return true;
     }
 
     /// <summary>
@@ -1828,6 +1843,7 @@ public class BrickManager : MonoBehaviour
         actualRunningTween.Kill(false);
         Destroy(BrickManager.Instance.ActualBrick.gameObject);
         bricks.RemoveAt(bricks.Count - 1);
+        playerBrickCounter--;
         Brick newBrick = CreateNextBrick();
         newBrick.transform.position = newBrick.transform.position.SetX(BrickManager.Instance.LastBrick.transform.position.x);
         newBrick.transform.localScale = newBrick.transform.localScale.SetX(lastScale);

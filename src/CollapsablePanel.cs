@@ -25,9 +25,12 @@ public class CollapsablePanel : MonoBehaviour
     private State mState;
     private RectTransform mRectTransform;
 
+    /// <summary>
+    /// Before Start (when loading the auto-close toggle saves the panel), this is startState.
+    /// </summary>
     public State CollapseState
     {
-        get { return mState; }
+        get { return mRectTransform == null ? startState : mState; }
     }
 
     private void Start()

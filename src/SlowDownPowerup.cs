@@ -22,7 +22,11 @@ public class SlowDownPowerup : MonoBehaviour, IPointerDownHandler, IBeginDragHan
 				return;
 			}
 		}
-		BrickManager.Instance.SlowDown(useable);
+		if(!BrickManager.Instance.SlowDown(useable))
+		{
+			useable.ShowNotAvaliableText();
+			return;
+		}
 		useable.PurchaseCustomized(string.Empty, true);
 
 		BrickManager.Instance.powerUpMenu.CheckForAchievements();

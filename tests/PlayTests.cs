@@ -48,7 +48,7 @@ public class PlayTests
 
     private static bool Miss(float offset)
     {
-        return Mathf.Abs(offset) > 3f && Mathf.Abs(offset) < 4f;
+        return Mathf.Abs(offset) > 1.45f && Mathf.Abs(offset) < 4f;
     }
 
     // Frames until the moving brick has flown in to the end of its sweep.
@@ -125,6 +125,7 @@ public class PlayTests
 
         string screen = TestHost.Run("wait 1.5", "screen");
         Assert.True(piece == null);
+        Assert.DoesNotContain("width 0.00", screen);
         Assert.Equal(4f, Camera.main.transform.position.y, 3);
         Assert.Equal(3.5f, BrickManager.Instance.lastAttemptMarkerLine.transform.position.y, 3);
         Assert.Equal(3.5f, BrickManager.Instance.yourBestMarkerLine.transform.position.y, 3);
@@ -161,6 +162,7 @@ public class PlayTests
     {
         TestHost.Start();
         int ground = GroundCount();
+        TapWhen(x => x > 0.45f && x < 0.65f);
         Brick missed = TapWhen(Miss);
         string printed = "";
         for (int i = 0; i < 300 && !printed.Contains("GameLost"); i++)
@@ -168,6 +170,7 @@ public class PlayTests
             printed += TestHost.Run("wait 0.0166");
         }
         Assert.Contains("Ad: interstitial", printed);
+        Assert.False(CloudOnce.Achievements.PerfectUntilTheEnd.IsUnlocked);
         Assert.Contains("LevelStart", TestHost.Run("click GameButton"));
         Assert.Equal(ground, GroundCount());
         Assert.True(Mathf.Abs(Moving().transform.position.x) > 10f);
@@ -203,6 +206,16 @@ public class PlayTests
         long submitted = 0;
         CloudOnce.Leaderboards.Height.LoadScores(scores => submitted = scores[0].value);
         Assert.Equal(4, submitted);
+
+        TapWhen(Miss);
+        TestHost.Run("wait 6");
+        for (int i = 0; i < 3; i++)
+        {
+            TapWhen(Perfect);
+        }
+        Assert.Empty(bm.fireworkPool.ActiveObjects);
+        TapWhen(Perfect);
+        Assert.Single(bm.fireworkPool.ActiveObjects);
     }
 
     [Fact]
@@ -268,6 +281,15 @@ public class PlayTests
 
         TapWhen(Perfect);
         Assert.True(FlyInFrames() > before * 1.2f);
+
+        // Four more uses leave 0.03 of the speed; a sixth would take it below zero.
+        CoinAttractor.Instance.AddCoins(300);
+        for (int i = 0; i < 4; i++)
+        {
+            UsePowerUp("SlowDownButton", out spent);
+        }
+        UsePowerUp("SlowDownButton", out spent);
+        Assert.Equal(0, spent);
     }
 
     [Fact]
@@ -287,6 +309,14 @@ public class PlayTests
         Assert.Equal(width + 0.2f, tower[2].transform.localScale.x, 4);
         Assert.Equal(cut.transform.position.x, tower[2].transform.position.x);
         Assert.Equal(width + 0.2f, tower[3].transform.localScale.x, 4);
+
+        // Seven player bricks with the moving one make one ground brick, not two.
+        for (int i = 0; i < 3; i++)
+        {
+            TapWhen(Perfect);
+        }
+        CoinAttractor.Instance.AddCoins(25);
+        Assert.Contains("text MessageText: 1 BRICKS COMPRESSED", UsePowerUp("CompressButton", out spent));
     }
 
     [Fact]
@@ -317,11 +347,12 @@ public class PlayTests
     public void CompressTurnsFourPlayerBricksIntoAGroundBrick()
     {
         StartReturning();
-        CoinAttractor.Instance.AddCoins(25);
+        CoinAttractor.Instance.AddCoins(50);
         int ground = GroundCount();
         int spent;
         Assert.Contains("text MessageText: BUILD AT LEAST 4 BRICKS TO COMPRESS", UsePowerUp("CompressButton", out spent));
         Assert.Equal(0, spent);
+        Assert.Equal(CollapsablePanel.State.Expanded, BrickManager.Instance.useableCollapsePanel.CollapseState);
         TapWhen(Perfect);
         TapWhen(Perfect);
         Assert.Contains("text MessageText: 1 BRICKS COMPRESSED", UsePowerUp("CompressButton", out spent));
@@ -330,6 +361,14 @@ public class PlayTests
         Brick[] tower = Tower();
         Assert.Equal(2, tower.Length);
         Assert.Equal(1f, tower[0].transform.position.y);
+
+        // The compressed ground goes with a miss, uncounted: the next run compresses as the first.
+        TapWhen(Miss);
+        TestHost.Run("wait 6");
+        TapWhen(Perfect);
+        TapWhen(Perfect);
+        UsePowerUp("CompressButton", out spent);
+        Assert.Equal(25, spent);
     }
 
     [Fact]
@@ -359,5 +398,9 @@ public class PlayTests
         Assert.False(bm.autoCloseToggle.isOn);
         TestHost.Run("wait 2");
         Assert.False(bm.IsInsideTutorial);
+        Application.Quit();
+
+        Program.Start(path, "Game");
+        Assert.Equal(CollapsablePanel.State.Expanded, BrickManager.Instance.useableCollapsePanel.CollapseState);
     }
 }
