@@ -550,7 +550,7 @@ public class BrickManager : MonoBehaviour
     {
         RangeInt visibleScoreRange = GetVisibleScoreValueRange();
         HashSet<long> foundValues = new HashSet<long>();
-        for (int i = 0; i < userScoreLinesPool.ActiveObjects.Count; i++)
+        for (int i = userScoreLinesPool.ActiveObjects.Count - 1; i >= 0; i--)
         {
 
             PlayerScoreLine playerScoreLine = userScoreLinesPool.ActiveObjects[i].GetComponent<PlayerScoreLine>();
@@ -992,8 +992,8 @@ public class BrickManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Play is switched to Tutorial so that taps do nothing, and the earlier state is restored at
-    /// the end.
+    /// Play is switched to Tutorial so that taps do nothing until the palette screen is opened; then
+    /// the earlier state is restored unless play has moved on meanwhile.
     /// </summary>
     private IEnumerator ChangeColorTutorialRoutine()
     {
@@ -1008,6 +1008,11 @@ public class BrickManager : MonoBehaviour
 
         helpBox.scaleRange.max = 2f;
         yield return helpBox.ShowSelectionWaitForInput(changeColorMenuButton.gameObject, false, 0f, null, changeColorMenuButton.onClick, 0f);
+        // The purchase may have to wait for coins, so play is not held meanwhile.
+        if (mState == State.Tutorial)
+        {
+            mState = savedState;
+        }
         messageJumpInJumpOut.Hide();
         messageJumpInJumpOut.displayTime = displayTime;
         helpBox.scaleRange.max = 1.5f;
@@ -1019,7 +1024,6 @@ public class BrickManager : MonoBehaviour
         ColorTutorialDone = true;
 
         mTutorialRoutine = null;
-        mState = savedState;
     }
 
     private IEnumerator SlowDownTutorial()
@@ -1129,7 +1133,11 @@ public class BrickManager : MonoBehaviour
         mTutorialRoutine = null;
         Debug.Log("current state: " + mState);
         Debug.Log("saved state: " + savedState);
-        mState = savedState;
+        // A restart during the tutorial has already set the state play is in.
+        if (mState == State.Tutorial)
+        {
+            mState = savedState;
+        }
         Debug.Log("current state: " + mState);
     }
 

@@ -3,10 +3,10 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The coin counter that coins fly into. It shows the count, and once a frame after the count
-/// changed it refreshes the useables, starts the colour tutorial the first time the coins reach
-/// BrickManager.minCoinsBeforeColorTutorial, and shows the palette notifier when the cheapest
-/// locked palette becomes affordable.
+/// The coin counter that coins fly into. It starts the colour tutorial once the coins reach
+/// BrickManager.minCoinsBeforeColorTutorial and no other tutorial runs. It shows the count, and
+/// once a frame after the count changed it refreshes the useables and shows the palette notifier
+/// when the cheapest locked palette becomes affordable.
 /// </summary>
 public class CoinAttractor : MonoBehaviour
 {
@@ -62,6 +62,13 @@ public class CoinAttractor : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
+        // Checked every frame, so a tutorial running when the coins arrive only delays this one.
+        BrickManager brickManager = BrickManager.Instance;
+        if (!brickManager.ColorTutorialDone && !brickManager.IsInsideTutorial && mCoins >= brickManager.minCoinsBeforeColorTutorial)
+        {
+            brickManager.StartChangeColorTutorial();
+        }
+
         if (mCoins == mShownCoins)
         {
             return;
@@ -71,13 +78,7 @@ public class CoinAttractor : MonoBehaviour
         mShownCoins = mCoins;
         coinText.SetText(mCoins.ToString());
 
-        BrickManager brickManager = BrickManager.Instance;
         brickManager.RefreshUseables();
-
-        if (!brickManager.ColorTutorialDone && !brickManager.IsInsideTutorial && mCoins >= brickManager.minCoinsBeforeColorTutorial)
-        {
-            brickManager.StartChangeColorTutorial();
-        }
 
         // Not on the first frame: the coins loaded at the start do not become affordable, so a
         // notifier hidden in an earlier launch stays hidden.

@@ -216,6 +216,7 @@ public class ColorPaletteScreen : MonoBehaviour
     /// </summary>
     public void Hide()
     {
+        MenuExit.Instance.UnregisterMenuAction(Hide);
         jumpOutJumpIn.Hide(() => {
             buttonOverlayCanvasGroup.DOFade(1, blendingDuration).SetEase(blendingEase).OnComplete(() => visibilityCanvasGroup.alpha = 0);
         });

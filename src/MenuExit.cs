@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,6 +33,14 @@ public class MenuExit : MonoBehaviour
         {
             menuBackActions.Push(closeAction);
         }
+    }
+
+    /// <summary>
+    /// A menu closed by its own button takes its action off the stack; the others keep their order.
+    /// </summary>
+    public void UnregisterMenuAction(Action closeAction)
+    {
+        menuBackActions = new Stack<Action>(menuBackActions.Where(action => action != closeAction).Reverse());
     }
 
     private void Update()

@@ -79,7 +79,7 @@ public class NotifierButton : MonoBehaviour
     private bool CancelShow()
     {
         // With showOnce and an existing key, Show is cancelled, so a saved showOnce button never
-        // shows again. Otherwise the current visible value is saved before showing.
+        // shows again. Otherwise the button is saved as shown.
         if (PlayerPrefs.HasKey(saveName))
         {
             if (showOnce)
@@ -87,12 +87,12 @@ public class NotifierButton : MonoBehaviour
                 return true;
             }
 
-            PlayerPrefs.SetInt(saveName, visible ? 1 : 0);
+            PlayerPrefs.SetInt(saveName, 1);
             PlayerPrefs.Save();
         }
         else
         {
-            PlayerPrefs.SetInt(saveName, visible ? 1 : 0);
+            PlayerPrefs.SetInt(saveName, 1);
             PlayerPrefs.Save();
         }
 

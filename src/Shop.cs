@@ -87,6 +87,7 @@ public class Shop : MonoBehaviour
 	public void Hide()
 	{
 		BrickManager.Instance.clickSound.Play(1, 1);
+		MenuExit.Instance.UnregisterMenuAction(Hide);
 		shopJumpInJumpOut.Hide();
 	}
 

@@ -64,6 +64,17 @@ public class PlayTests
         return frames;
     }
 
+    // Steps frames until the run is lost and its tower starts to dissolve; returns what was printed.
+    private static string UntilLost()
+    {
+        string printed = "";
+        for (int i = 0; i < 300 && !printed.Contains("GameLost"); i++)
+        {
+            printed += TestHost.Run("wait 0.0166");
+        }
+        return printed;
+    }
+
     private static float StackSoundPitch()
     {
         return UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(a => a.isPlaying && a.clip.name.StartsWith("stack")).pitch;
@@ -162,11 +173,7 @@ public class PlayTests
         TestHost.Start();
         int ground = GroundCount();
         Brick missed = TapWhen(Miss);
-        string printed = "";
-        for (int i = 0; i < 300 && !printed.Contains("GameLost"); i++)
-        {
-            printed += TestHost.Run("wait 0.0166");
-        }
+        string printed = UntilLost();
         Assert.Contains("Ad: interstitial", printed);
         Assert.Contains("LevelStart", TestHost.Run("click GameButton"));
         Assert.Equal(ground, GroundCount());
@@ -344,11 +351,17 @@ public class PlayTests
         TestHost.Run("click PowerUpMenuButton", "wait 1");
         Assert.Equal(CollapsablePanel.State.Collapsed, bm.useableCollapsePanel.CollapseState);
 
+        // The coins come while a lost run's tower dissolves.
+        bm.movingDistance = 9f;
+        TapWhen(Miss);
+        UntilLost();
         CoinAttractor.Instance.AddCoins(10);
         Assert.Contains("text MessageText: " + bm.powerUpTutorialText, TestHost.Run("wait 1", "screen"));
         TestHost.Run("click PowerUpMenuButton", "wait 40");
         Assert.False(bm.IsInsideTutorial);
         Assert.True(bm.PowerUpMenuMovementTutorialDone);
+        // Play goes on in the new run: a tap no longer restarts it.
+        Assert.DoesNotContain("LevelStart", TestHost.Run("click GameButton"));
         TestHost.Run("click PowerUpMenuButton", "wait 1");
         Application.Quit();
 

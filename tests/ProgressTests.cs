@@ -56,20 +56,28 @@ public class ProgressTests
     [Fact]
     public void FirstCoinsRunTheColourTutorialAndABoughtPaletteColoursTheBricks()
     {
-        StartWithPowerUpTutorialDone();
+        TestHost.Start();
         BrickManager bm = BrickManager.Instance;
         NotifierButton notifier = bm.colorPaletteNotifier;
         ColorPalette palette = Palette(2);
+        // The moving brick comes to rest over the tower, so a tap that is taken places it.
+        bm.movingDistance = 0f;
         // The entrance tutorial's lines come first.
         TestHost.Run("wait 6");
 
+        // The power-up tutorial takes the same coins first; the colour tutorial follows it.
         CoinAttractor.Instance.AddCoins(10);
-        TestHost.Run("wait 1");
+        TestHost.Run("wait 1", "click PowerUpMenuButton", "wait 40");
         Assert.True(notifier.visible);
+        Assert.Equal(1, PlayerPrefs.GetInt(notifier.saveName));
         Assert.Equal(bm.changeColorTutorialText, Text("MessageText"));
 
         TestHost.Run("click PaletteButton", "wait 2");
         Assert.False(notifier.visible);
+        // Play is not held while the palette waits to be bought.
+        int bricks = Object.FindObjectsOfType<Brick>().Length;
+        TestHost.Run("click GameButton", "wait 1");
+        Assert.Equal(bricks + 1, Object.FindObjectsOfType<Brick>().Length);
         TestHost.Run("click Palette2/Cell(Clone)/Buy", "wait 1");
 
         Assert.Equal(0, CoinAttractor.Instance.Coins);
@@ -97,10 +105,13 @@ public class ProgressTests
     public void AnUnlockShowsAPresentWithTheRewardCoins()
     {
         TestHost.Start();
+        // Every brick unlocks the coin rain, and the reset for the new run keeps it unlocked.
+        BrickManager.Instance.coinProbability = 1f;
         string output = MissFirstDrop();
 
         Assert.Contains("Achievement unlocked: HeightOfOne", output);
         Assert.True(Achievements.HeightOfOne.IsUnlocked);
+        Assert.True(Achievements.CoinRain.IsUnlocked);
         Assert.Contains(BrickManager.Instance.presentPool.ActiveObjects, p => p.GetComponent<AchievementButton>().PresentValue == 50);
 
         TestHost.Run("click Present(Clone)", "wait 5");
@@ -132,6 +143,11 @@ public class ProgressTests
             Assert.Equal(bm.GetHeightByScore(line.Score.value), line.transform.position.y, 3);
             Assert.Equal(line.Score.value.ToString(), line.scoreText.text);
         }
+
+        // Once the camera has climbed above every score, all their lines are back in the pool.
+        bm.mainCamera.transform.position += Vector3.up * 80f;
+        bm.PreparePlayerScoreLines();
+        Assert.Empty(bm.userScoreLinesPool.ActiveObjects);
     }
 
     [Fact]

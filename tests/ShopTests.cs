@@ -244,7 +244,8 @@ public class ShopTests
         Assert.Equal(JumpInJumpOut.State.Invisible, Jumper("ShopPanel"));
         Assert.False(EngineHost.QuitRequested);
 
-        TestHost.Run("key Escape");
+        // A menu closed by its own button leaves nothing for the back key to close.
+        TestHost.Run("click ShopButton", "wait 2", "click ShopCloseButton", "wait 1.5", "key Escape");
         Assert.True(EngineHost.QuitRequested);
     }
 }

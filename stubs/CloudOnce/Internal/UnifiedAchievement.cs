@@ -57,9 +57,10 @@ namespace CloudOnce.Internal
             Answer(onComplete);
         }
 
+        /// <summary>Resets the progress; an unlocked achievement stays unlocked.</summary>
         public void ResetLocalState()
         {
-            WriteState(false, 0d);
+            WriteState(IsUnlocked, 0d);
         }
 
         public void UpdateData(bool isUnlocked, double progress, bool isHidden)
