@@ -62,6 +62,7 @@ public class ProgressTests
         ColorPalette palette = Palette(2);
         // The moving brick comes to rest over the tower, so a tap that is taken places it.
         bm.movingDistance = 0f;
+        bm.coinProbability = 0f;
         // The entrance tutorial's lines come first.
         TestHost.Run("wait 6");
 
