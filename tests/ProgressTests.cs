@@ -62,7 +62,6 @@ public class ProgressTests
         ColorPalette palette = Palette(2);
         // The moving brick comes to rest over the tower, so a tap that is taken places it.
         bm.movingDistance = 0f;
-        bm.coinProbability = 0f;
         // The entrance tutorial's lines come first.
         TestHost.Run("wait 6");
 
@@ -79,9 +78,11 @@ public class ProgressTests
         int bricks = Object.FindObjectsOfType<Brick>().Length;
         TestHost.Run("click GameButton", "wait 1");
         Assert.Equal(bricks + 1, Object.FindObjectsOfType<Brick>().Length);
+        // That tap may have collected a coin over the first brick.
+        int coins = CoinAttractor.Instance.Coins;
         TestHost.Run("click Palette2/Cell(Clone)/Buy", "wait 1");
 
-        Assert.Equal(0, CoinAttractor.Instance.Coins);
+        Assert.Equal(coins - 10, CoinAttractor.Instance.Coins);
         Assert.True(bm.ColorTutorialDone);
         Assert.Same(palette, ColorPaletteScreen.Instance.Current);
         Brick ground = Object.FindObjectsOfType<Brick>().Where(b => b.groundBrick).OrderBy(b => b.transform.position.y).First();
