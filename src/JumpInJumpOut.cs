@@ -119,10 +119,10 @@ public class JumpInJumpOut : MonoBehaviour
     public void Show(Action onFinished)
     {
         // A coroutine cannot start on an inactive object, so here the call does nothing and
-        // onFinished is never invoked. Unlike Hide, this does not stop a routine that is already
-        // running.
+        // onFinished is never invoked. A running hide is stopped, so it cannot blank this show.
         if (gameObject.activeInHierarchy)
         {
+            if (mState == State.Invisible && mCoroutine != null) StopCoroutine(mCoroutine);
             mCoroutine = StartCoroutine(ShowRoutine(onFinished));
         }
     }

@@ -289,13 +289,14 @@ public class PlayTests
         TapWhen(Perfect);
         Assert.True(FlyInFrames() > before * 1.2f);
 
-        // Four more uses leave 0.03 of the speed; a sixth would take it below zero.
+        // Four more uses leave 0.03 of the speed; a sixth would take it below zero. Each use shows a
+        // message, also the third, whose achievement message comes while the buy message hides.
         CoinAttractor.Instance.AddCoins(300);
         for (int i = 0; i < 4; i++)
         {
-            UsePowerUp("SlowDownButton", out spent);
+            Assert.Contains("text MessageText: ", UsePowerUp("SlowDownButton", out spent));
         }
-        UsePowerUp("SlowDownButton", out spent);
+        Assert.Contains("text MessageText: CAN'T SLOW DOWN NOW", UsePowerUp("SlowDownButton", out spent));
         Assert.Equal(0, spent);
     }
 
