@@ -53,7 +53,7 @@ public class AchievementButton : MonoBehaviour
             { "adFreeVersion", CloudOnce.CloudVariables.AdFreeVersion },
             { "gameTime",  Time.time},
             { "best", BrickManager.Instance.yourBestMarkerLine.Score},
-            { "current", BrickManager.Instance.yourBestMarkerLine.Score},
+            { "current", BrickManager.Instance.lastAttemptMarkerLine.Score},
             { "achievementID", achievement.ID },
             { "value", coinValue},
         });
@@ -88,7 +88,7 @@ public class AchievementButton : MonoBehaviour
             { "adFreeVersion", CloudOnce.CloudVariables.AdFreeVersion },
             { "gameTime",  Time.time},
             { "best", BrickManager.Instance.yourBestMarkerLine.Score},
-            { "current", BrickManager.Instance.yourBestMarkerLine.Score},
+            { "current", BrickManager.Instance.lastAttemptMarkerLine.Score},
             { "value", mPresentcoinSum },
         });
 

@@ -338,6 +338,7 @@ public class BrickManager : MonoBehaviour
     {
         mColorTutorialDone = PlayerPrefs.GetInt("colorTutorialDone", 0).ToBool();
         mPowerUpMenuMoveTutorialDone = PlayerPrefs.GetInt("powerUpMenuMoveTutorialDone", 0).ToBool();
+        mSlowDownTutorialDone = PlayerPrefs.GetInt("slowDownTutorialDone", 0).ToBool();
     }
 
     public void RegisterUseable(Useable useable)
@@ -685,6 +686,7 @@ public class BrickManager : MonoBehaviour
         mPerfectInRow = 0;
         mMissplacedInRow = 0;
         mSavedStateAtScore = 0f;
+        mPitch = 1f;
 
         // Only the per-run CoinRain progress is reset here. The other achievements keep their
         // progress.
@@ -1813,7 +1815,7 @@ public class BrickManager : MonoBehaviour
                     { "adFreeVersion", CloudVariables.AdFreeVersion },
                     { "gameTime", Time.time },
                     { "best", Instance.yourBestMarkerLine.Score},
-                    { "current", Instance.yourBestMarkerLine.Score},
+                    { "current", Instance.lastAttemptMarkerLine.Score},
                     { "uniqueID", useable.ID},
                     { "price", useable.price},
                     { "buyCount", useable.BuyCount},
@@ -1869,7 +1871,7 @@ public class BrickManager : MonoBehaviour
                     { "adFreeVersion", CloudVariables.AdFreeVersion },
                     { "gameTime", Time.time },
                     { "best", Instance.yourBestMarkerLine.Score},
-                    { "current", Instance.yourBestMarkerLine.Score},
+                    { "current", Instance.lastAttemptMarkerLine.Score},
                     { "uniqueID", useable.ID },
                     { "price", useable.price},
                     { "buyCount", useable.BuyCount},
@@ -1904,7 +1906,7 @@ public class BrickManager : MonoBehaviour
                     { "adFreeVersion", CloudVariables.AdFreeVersion },
                     { "gameTime", Time.time },
                     { "best", Instance.yourBestMarkerLine.Score},
-                    { "current", Instance.yourBestMarkerLine.Score},
+                    { "current", Instance.lastAttemptMarkerLine.Score},
                     { "uniqueID", useable.ID},
                     { "price", useable.price},
                     { "buyCount", useable.BuyCount},
@@ -1985,7 +1987,7 @@ public class BrickManager : MonoBehaviour
                     { "adFreeVersion", CloudVariables.AdFreeVersion },
                     { "gameTime", Time.time },
                     { "best", Instance.yourBestMarkerLine.Score},
-                    { "current", Instance.yourBestMarkerLine.Score},
+                    { "current", Instance.lastAttemptMarkerLine.Score},
                     { "uniqueID", useable.ID},
                     { "price", useable.price},
                     { "buyCount", useable.BuyCount},

@@ -11,10 +11,11 @@ public class GoldenPresent : MonoBehaviour {
     public float jumpingStrength = 2f;
     public RangeFloat jumpIntervalRange = new RangeFloat(0.5f, 1f, false);
     IEnumerator Jumper() {
-        rigidBody2D.AddForce(new Vector2(Random.Range(-0.2f, 0.2f), Random.Range(0.1f, 1f)) * jumpingStrength * rigidBody2D.mass);
-        rigidBody2D.AddTorque(Random.Range(-0.2f, 0.2f), ForceMode2D.Impulse);
-        yield return new WaitForSeconds(jumpIntervalRange.Random());
-        yield return Jumper();
+        while(true) {
+            rigidBody2D.AddForce(new Vector2(Random.Range(-0.2f, 0.2f), Random.Range(0.1f, 1f)) * jumpingStrength * rigidBody2D.mass);
+            rigidBody2D.AddTorque(Random.Range(-0.2f, 0.2f), ForceMode2D.Impulse);
+            yield return new WaitForSeconds(jumpIntervalRange.Random());
+        }
     }
     public void ShowGoldenPresent() {
         jumpingRoutine = null;
@@ -27,7 +28,8 @@ public class GoldenPresent : MonoBehaviour {
     }
 
     public void ShowRewardedVideo() {
-        StopCoroutine(jumpingRoutine);
+        if(jumpingRoutine != null)
+            StopCoroutine(jumpingRoutine);
         jumpInJumpOut.displayTime = 0f;
         rewardedVideo.SetActive(true);
         rewardedVideo.ShowRewardedVideo();

@@ -45,9 +45,17 @@ public class GoogleAds : MonoBehaviour
 		get{ return mBannerView; }
 	}
 
+	/// <summary>
+	/// Created and loaded on first use when loadInInterstitialOnStart is off.
+	/// </summary>
 	public InterstitialAd Interstitial
 	{
-		get{ return mInterstitial; }
+		get
+		{
+			if (mInterstitial == null)
+				RequestInterstitial();
+			return mInterstitial;
+		}
 	}
 
 	void Awake()
@@ -163,7 +171,6 @@ public class GoogleAds : MonoBehaviour
 	{
 		AdRequest request = new AdRequest.Builder()
 			.Build();
-		// Reuses the single InterstitialAd, so handlers attached to it keep receiving later loads.
 		mInterstitial.LoadAd(request);
 	}
 
@@ -171,7 +178,7 @@ public class GoogleAds : MonoBehaviour
 	{
 		// Showing only when loaded makes this call a no-op rather than an error when no ad is
 		// ready.
-		if (mInterstitial.IsLoaded())
+		if (Interstitial.IsLoaded())
 		{
 			mInterstitial.Show();
 		}
@@ -195,12 +202,15 @@ public class GoogleAds : MonoBehaviour
 
 	public void OnInterstitialOpened(object sender, EventArgs args)
 	{
-		RequestNewInterstitialAd();
 	}
 
+	/// <summary>
+	/// An interstitial is shown only once, so a new one replaces it and loads.
+	/// </summary>
 	public void OnInterstitialClosed(object sender, EventArgs args)
 	{
-		RequestNewInterstitialAd();
+		mInterstitial.Destroy();
+		RequestInterstitial();
 	}
 
 	public void OnInterstitialLeavingApplication(object sender, EventArgs args)

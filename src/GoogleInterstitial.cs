@@ -16,8 +16,8 @@ public class GoogleInterstitial : MonoBehaviour
 	bool interstitialClosed = false;
 
 	/// <summary>
-	/// Start runs after every Awake, so GoogleAds.Instance and its interstitial already exist if
-	/// loading on start was enabled.
+	/// Start runs after every Awake, so GoogleAds.Instance exists; its interstitial is created on
+	/// first use if loading on start was off. Also subscribes to each new interstitial.
 	/// </summary>
 	void Start()
 	{
@@ -108,9 +108,6 @@ public class GoogleInterstitial : MonoBehaviour
 		{
 			onAdOpening.Invoke();
 		});;
-		// A reload is requested as soon as the ad opens, so the next one is ready sooner;
-		// GoogleAds requests one too on the same event.
-		RequestNewAd();
 		print("HandleAdOpened event received");
 	}
 
@@ -123,6 +120,8 @@ public class GoogleInterstitial : MonoBehaviour
 		{
 			onAdClosed.Invoke();
 		});;
+		// GoogleAds, which subscribed first, has replaced the shown interstitial with a new one.
+		Start();
 		RequestNewAd();
 		print("HandleAdClosed event received");
 	}

@@ -12,8 +12,8 @@ using UnityEngine.UI;
 public class GoolgeRewardedVideo : MonoBehaviour
 {
 	/// <summary>
-	/// Every callback returns early unless this is true and the object is active in the hierarchy,
-	/// so inactive instances raise no events and request no reloads.
+	/// Every callback returns early unless this is true and, on the main thread, the object is
+	/// active in the hierarchy, so inactive instances raise no events and request no reloads.
 	/// </summary>
 	public bool active;
 	public Button targetButton;
@@ -22,15 +22,18 @@ public class GoolgeRewardedVideo : MonoBehaviour
 	public OnAdRewarded onAdRewarded;
 	public UnityEvent onAdClosed, onAdLeavingApplication, onShowRewardedVideoFailed;
 	/// <summary>
-	/// Stays null unless InitializeRewardedVideo runs, and both Check and ShowRewardedVideo use it.
+	/// The shared singleton; InitializeRewardedVideo also loads it, else the first Check or
+	/// ShowRewardedVideo does.
 	/// </summary>
-	RewardBasedVideoAd mRewardBasedVideo;
+	RewardBasedVideoAd mRewardBasedVideo = RewardBasedVideoAd.Instance;
 	public bool loadRewardedVideoOnStart = true;
 
 	void Start()
 	{
 		if (loadRewardedVideoOnStart)
 			InitializeRewardedVideo();
+		else
+			RegisterListner();
 		if (controlButton)
 			StartCoroutine(Check());
 	}
@@ -59,27 +62,28 @@ public class GoolgeRewardedVideo : MonoBehaviour
 	/// </summary>
 	IEnumerator Check()
 	{
-		targetButton.interactable = mRewardBasedVideo.IsLoaded();
-		if (!targetButton.interactable)
+		while (true)
 		{
-			if (CommonFunction.InternetAvaliable())
+			targetButton.interactable = mRewardBasedVideo.IsLoaded();
+			if (!targetButton.interactable)
 			{
-				RequestNewAd();
+				if (CommonFunction.InternetAvaliable())
+				{
+					RequestNewAd();
+				}
 			}
+			yield return new WaitForSeconds(0.5f);
 		}
-		yield return new WaitForSeconds(0.5f);
-		// Nested yield continues the polling; each cycle adds another level of nesting.
-		yield return Check();
 	}
 
 	public void OnRewardedVideoLoaded(object sender, EventArgs args)
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			onAdLoaded.Invoke();
 		});;
 	}
@@ -88,36 +92,36 @@ public class GoolgeRewardedVideo : MonoBehaviour
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			onAdFailedToLoad.Invoke();
+			RequestNewAd();
 		});;
-		RequestNewAd();
 	}
 
 	public void OnRewardedVideoOpened(object sender, EventArgs args)
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			onAdOpening.Invoke();
+			RequestNewAd();
 		});;
-		RequestNewAd();
 	}
 
 	public void OnRewardedVideoStarted(object sender, EventArgs args)
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			onAdStarted.Invoke();
 		});;
 	}
@@ -126,50 +130,50 @@ public class GoolgeRewardedVideo : MonoBehaviour
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			// The button is disabled at once; the next Check pass enables it again once a fresh
 			// video has loaded.
 			if (controlButton)
 			targetButton.interactable = false;
 			onAdClosed.Invoke();
+			RequestNewAd();
 		});;
-		RequestNewAd();
 	}
 
 	public void OnRewardedVideoRewarded(object sender, Reward args)
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			if (controlButton)
 			targetButton.interactable = false;
 			onAdRewarded.Invoke(args);
+			RequestNewAd();
 		});;
-		RequestNewAd();
 	}
 
 	public void OnRewardedVideoLeftApplication(object sender, EventArgs args)
 	{
 		if(!active)
 			return;
-		if (!gameObject.activeInHierarchy)
-			return;
 		Dispatcher.RunOnMainThread(() =>
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			onAdLeavingApplication.Invoke();
+			RequestNewAd();
 		});;
-		RequestNewAd();
 	}
 
 	/// <summary>
-	/// Subscribes to the shared singleton; each initialized instance adds its own handlers, so
-	/// several components all receive the same events.
+	/// Subscribes to the shared singleton; each instance adds its own handlers, so several
+	/// components all receive the same events. OnDestroy takes them off again.
 	/// </summary>
 	public void RegisterListner()
 	{
@@ -180,6 +184,17 @@ public class GoolgeRewardedVideo : MonoBehaviour
 		mRewardBasedVideo.OnAdRewarded += OnRewardedVideoRewarded;
 		mRewardBasedVideo.OnAdClosed += OnRewardedVideoClosed;
 		mRewardBasedVideo.OnAdLeavingApplication += OnRewardedVideoLeftApplication;
+	}
+
+	void OnDestroy()
+	{
+		mRewardBasedVideo.OnAdLoaded -= OnRewardedVideoLoaded;
+		mRewardBasedVideo.OnAdFailedToLoad -= OnRewardedVideoFailedToLoad;
+		mRewardBasedVideo.OnAdOpening -= OnRewardedVideoOpened;
+		mRewardBasedVideo.OnAdStarted -= OnRewardedVideoStarted;
+		mRewardBasedVideo.OnAdRewarded -= OnRewardedVideoRewarded;
+		mRewardBasedVideo.OnAdClosed -= OnRewardedVideoClosed;
+		mRewardBasedVideo.OnAdLeavingApplication -= OnRewardedVideoLeftApplication;
 	}
 
 	public void ShowRewardedVideo()

@@ -102,6 +102,7 @@ public class NotifierButton : MonoBehaviour
     public void CustomStartHiding()
     {
         if (mCoroutine != null) StopCoroutine(mCoroutine);
+        mCoroutine = null;
         if (mTween != null) mTween.Kill();
     }
 
@@ -117,6 +118,7 @@ public class NotifierButton : MonoBehaviour
     public void Hide()
     {
         if (mCoroutine != null) StopCoroutine(mCoroutine);
+        mCoroutine = null;
         if (mTween != null) if (mTween != null) mTween.Kill();
 
         visible = false;
@@ -128,18 +130,21 @@ public class NotifierButton : MonoBehaviour
 
     private void StartBlinking()
     {
+        // A second Show restarts the blinking instead of starting a second loop.
+        if (mCoroutine != null) StopCoroutine(mCoroutine);
         mCoroutine = StartCoroutine(BlinkingRoutine());
     }
 
     private IEnumerator BlinkingRoutine()
     {
-        // Fades down to minVisibility, back up to 1, then repeats. The loop ends only when the
-        // coroutine is stopped or the tween is killed.
-        mTween = jumpInJumpOut.canvasGroup.DOFade(minVisibility, blinkingFadeOutDuration).SetEase(fadeOutEase);
-        yield return mTween.WaitForCompletion();
-        mTween = jumpInJumpOut.canvasGroup.DOFade(1f, blinkingFadeInDuration).SetEase(fadeInEase);
+        // Fades down to minVisibility, back up to 1, then repeats until the coroutine is stopped.
+        while (true)
+        {
+            mTween = jumpInJumpOut.canvasGroup.DOFade(minVisibility, blinkingFadeOutDuration).SetEase(fadeOutEase);
+            yield return mTween.WaitForCompletion();
+            mTween = jumpInJumpOut.canvasGroup.DOFade(1f, blinkingFadeInDuration).SetEase(fadeInEase);
 
-        yield return mTween.WaitForCompletion();
-        yield return BlinkingRoutine();
+            yield return mTween.WaitForCompletion();
+        }
     }
 }

@@ -36,7 +36,7 @@ public class Screenshoter : MonoBehaviour
 			System.IO.FileInfo file = new System.IO.FileInfo(fileName);
 			// Creates the Screenshots folder if missing, since WriteAllBytes needs it to exist.
 			System.IO.Directory.CreateDirectory(file.Directory.FullName);
-			Screenshoter.SaveScreenshotToFile(fileName);
+			Destroy(Screenshoter.SaveScreenshotToFile(fileName));
 																									
 		}
 

@@ -34,8 +34,8 @@ public class ShopItem : MonoBehaviour
 
 			if (showSign)
 			{
-				// The sign comes from receiveCoinAmount, so 80 shows as "+80".
-				strngPrfx = receiveCoinAmount > 0 ? "+" : "-";
+				// A positive amount gets a plus, so 80 shows as "+80"; a negative one keeps its own minus.
+				strngPrfx = receiveCoinAmount > 0 ? "+" : string.Empty;
 			}
 
 			strngPrfx += (receiveCoinAmount).ToString();

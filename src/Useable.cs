@@ -159,10 +159,14 @@ public class Useable : UniqueIDItem
             Debug.Log("change text");
 
             string message = notAvaliableMessages.Random();
-            message = message.Replace(placeholderText, replacementText);
-            BrickManager.Instance.messageText.text = message;
+            // No message is shown when Random returns null.
+            if (message != null)
+            {
+                message = message.Replace(placeholderText, replacementText);
+                BrickManager.Instance.messageText.text = message;
 
-            jump.Show();
+                jump.Show();
+            }
         });
     }
 
@@ -239,7 +243,7 @@ public class Useable : UniqueIDItem
             parameters.Add("adFreeVersion", CloudOnce.CloudVariables.AdFreeVersion);
             parameters.Add("gameTime", Time.time);
             parameters.Add("best", BrickManager.Instance.yourBestMarkerLine.Score);
-            parameters.Add("current", BrickManager.Instance.yourBestMarkerLine.Score);
+            parameters.Add("current", BrickManager.Instance.lastAttemptMarkerLine.Score);
             parameters.Add("uniqueID", ID);
             parameters.Add("price", price);
             parameters.Add("buyCount", mBuyCount);
@@ -284,7 +288,7 @@ public class Useable : UniqueIDItem
         button.interactable = value;
         if (notPurchaseableOverlay != null)
         {
-            notPurchaseableOverlay.SetActive(value);
+            notPurchaseableOverlay.SetActive(!value);
         }
     }
 

@@ -276,6 +276,8 @@ public class PlayTests
         EngineHost.Step();
         Assert.True(Interactable("SlowDownButton"));
         Assert.False(Interactable("ExtendButton"));
+        Assert.True(GameObject.Find("SlowDownButtonLocked") == null);
+        Assert.True(GameObject.Find("ExtendButtonLocked") != null);
         TapWhen(Perfect);
         int before = FlyInFrames();
         int spent;

@@ -115,6 +115,8 @@ public class ProgressTests
         Assert.True(Achievements.HeightOfOne.IsUnlocked);
         Assert.True(Achievements.CoinRain.IsUnlocked);
         Assert.Contains(BrickManager.Instance.presentPool.ActiveObjects, p => p.GetComponent<AchievementButton>().PresentValue == 50);
+        // The reached goal, too, gives its present.
+        Assert.Contains("achievementID=CoinRain", output);
 
         TestHost.Run("click Present(Clone)", "wait 5");
         Assert.Equal(50, CoinAttractor.Instance.Coins);

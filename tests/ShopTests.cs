@@ -190,10 +190,10 @@ public class ShopTests
         Assert.DoesNotContain("Ad: interstitial", output);
     }
 
-    [Fact]
-    public void LostRunShowsTheAdBreakAndTheGoldenPresentPaysThroughTheVideo()
+    // Loses a run with a golden present due, checks the ad break and the interstitial, then taps
+    // the present and checks that its video pays.
+    private static void LoseARunAndTapTheGoldenPresent()
     {
-        TestHost.Start();
         BrickManager.Instance.goldenPresentPropability = 1f;
         BrickManager.Instance.goldenPresentMinHeight = 0f;
         BrickManager.Instance.coinProbability = 0f;
@@ -212,6 +212,32 @@ public class ShopTests
         Assert.Contains("Ad: rewarded video", output);
         Assert.Equal(coins + value, Coins);
         Assert.True(GameObject.Find("GoldenPresent") == null);
+    }
+
+    [Fact]
+    public void LostRunShowsTheAdBreakAndTheGoldenPresentPaysThroughTheVideo()
+    {
+        TestHost.Start();
+        LoseARunAndTapTheGoldenPresent();
+
+        // A shown interstitial is used up: the next lost run shows a new one.
+        Assert.Contains("Ad: interstitial", TestHost.Run("wait 3", "click GameButton", "wait 1.2", "click GameButton", "wait 3"));
+    }
+
+    [Fact]
+    public void AdsNotLoadedOnStartLoadWhenNeeded()
+    {
+        TestHost.Start();
+        EngineHost.RegisterScene("GameLoadingAdsLater", () =>
+        {
+            GameScene.Build();
+            GameObject ads = GameObject.Find("Ads");
+            ads.GetComponent<GoogleAds>().loadInInterstitialOnStart = false;
+            ads.GetComponent<GoolgeRewardedVideo>().loadRewardedVideoOnStart = false;
+            ads.GetComponent<GoolgeRewardedVideo>().controlButton = true;
+        });
+        Program.Run("scene GameLoadingAdsLater");
+        LoseARunAndTapTheGoldenPresent();
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 // Stand-in for the ad network's interstitial (not the network): a load succeeds at once; Show prints, then opens and closes.
+// As with the network's, an interstitial is shown once: a shown one loads no more.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -7,6 +8,7 @@ namespace GoogleMobileAds.Api
     {
         private readonly string mAdUnitId;
         private bool mLoaded;
+        private bool mShown;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -21,6 +23,10 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            if (mShown)
+            {
+                return;
+            }
             mLoaded = true;
             AdEvents.Raise(OnAdLoaded, this, EventArgs.Empty);
         }
@@ -38,9 +44,15 @@ namespace GoogleMobileAds.Api
                 return;
             }
             mLoaded = false;
+            mShown = true;
             Console.WriteLine("Ad: interstitial " + mAdUnitId);
             AdEvents.Raise(OnAdOpening, this, EventArgs.Empty);
             AdEvents.Raise(OnAdClosed, this, EventArgs.Empty);
+        }
+
+        /// <summary>Releases the ad; a stand-in holds nothing to release.</summary>
+        public void Destroy()
+        {
         }
     }
 }

@@ -53,23 +53,12 @@ namespace GoogleMobileAds.Api
         public string Message { get; }
     }
 
-    /// <summary>Calls each handler whose target is not a destroyed engine object (the rewarded video outlives scenes).</summary>
+    /// <summary>Calls every handler, as the network does, whatever became of its object.</summary>
     internal static class AdEvents
     {
         internal static void Raise<T>(EventHandler<T> handlers, object sender, T args)
         {
-            if (handlers == null)
-            {
-                return;
-            }
-            foreach (EventHandler<T> handler in handlers.GetInvocationList())
-            {
-                UnityEngine.Object target = handler.Target as UnityEngine.Object;
-                if (target is null || target != null)
-                {
-                    handler(sender, args);
-                }
-            }
+            handlers?.Invoke(sender, args);
         }
     }
 }
