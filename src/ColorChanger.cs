@@ -45,9 +45,11 @@ public class ColorChanger : MonoBehaviour
 	/// </summary>
 	IEnumerator ColorChangeLoop ()
 	{
-		float duration = colorChangeDurationRange.Random(0);
-		graphics.CrossFadeColor(useStrongColor ? CommonFunction.RandomStrongColor() : CommonFunction.RandomColor(), duration, true, true, true);
-		yield return new WaitForSeconds(duration);
-		yield return ColorChangeLoop();
+		while (true)
+		{
+			float duration = colorChangeDurationRange.Random(0);
+			graphics.CrossFadeColor(useStrongColor ? CommonFunction.RandomStrongColor() : CommonFunction.RandomColor(), duration, true, true, true);
+			yield return new WaitForSeconds(duration);
+		}
 	}
 }

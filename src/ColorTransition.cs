@@ -16,6 +16,7 @@ public class ColorTransition : MonoBehaviour
     public TextureWrapMode textureWarpMode = TextureWrapMode.Clamp;
 
     Texture2D texture;
+    Sprite sprite;
 
     void Awake ()
     {
@@ -56,11 +57,13 @@ public class ColorTransition : MonoBehaviour
         // way.
         if (texture == null || textureWidth != texture.width || texture.height != textureHeight)
         {
+            Destroy(texture);
             texture = new Texture2D(textureWidth, textureHeight, TextureFormat.ARGB32, false);
         }
 
+        // Row 0 is the bottom row, so the bottom fade is written first and the top fade last.
         int heightIndex = 0;
-        if (fadeTop)
+        if (fadeBottom)
         {
             for (int i = 0; i < texture.width; i++)
             {
@@ -74,7 +77,7 @@ public class ColorTransition : MonoBehaviour
             texture.SetPixel(i, heightIndex, CommonFunction.GetColorByInterpolation(colors, interpolationSteps, i));
         }
         ++heightIndex;
-        if (fadeBottom)
+        if (fadeTop)
         {
             for (int i = 0; i < texture.width; i++)
             {
@@ -90,7 +93,8 @@ public class ColorTransition : MonoBehaviour
 
         // All images share one sprite with its pivot at the bottom-left corner and 100 pixels per
         // unit.
-        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.0f, 0.0f), 100.0f);
+        Destroy(sprite);
+        sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.0f, 0.0f), 100.0f);
         for (var i = 0; i < images.Count; i++)
         {
             images[i].sprite = sprite;

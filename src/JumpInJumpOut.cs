@@ -129,9 +129,9 @@ public class JumpInJumpOut : MonoBehaviour
 
     public void Hide(Action onFinished)
     {
-        // When the panel is already transparent, onHideStarted and onFinished run at once with no
-        // sound or tween. onHideFinished is not raised on this path.
-        if (canvasGroup.alpha == 0)
+        // When the panel is already transparent and not being shown, onHideStarted and onFinished
+        // run at once with no sound or tween. onHideFinished is not raised on this path.
+        if (canvasGroup.alpha == 0 && mState == State.Invisible)
         {
             if(onHideStarted != null) onHideStarted.Invoke();
             if (onFinished != null)

@@ -29,10 +29,13 @@ public class NumberInterpolator : MonoBehaviour
     public UnityEvent onInterpolationFinished;
 
     private Tween tween;
+    private Coroutine routine;
 
     public void InterpolateTo(float newValue)
     {
-        StartCoroutine(InterpolateToRoutine(newValue));
+        // The running interpolation stops, so it cannot finish with its old target.
+        if (routine != null) StopCoroutine(routine);
+        routine = StartCoroutine(InterpolateToRoutine(newValue));
     }
 
     public IEnumerator InterpolateToRoutine(float newValue)

@@ -31,10 +31,12 @@ public class ParticleColorChanger : MonoBehaviour
 
     public IEnumerator ColorChangerRoutine()
     {
-        ChangeColor();
-        yield return new WaitForSeconds(changeColorTimeIntervalRange.Random(0f));
-        // The routine never ends by itself; each pass runs itself again after the wait.
-        yield return ColorChangerRoutine();
+        // The routine never ends by itself; each pass starts again after the wait.
+        while (true)
+        {
+            ChangeColor();
+            yield return new WaitForSeconds(changeColorTimeIntervalRange.Random(0f));
+        }
     }
 
     public void ChangeColor()

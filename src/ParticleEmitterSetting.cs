@@ -95,7 +95,7 @@ public class ParticleEmitterSetting : MonoBehaviour
     {
         // Each loop picks a new random volume and waits a random pause before repeating, for as
         // long as burstLoop is set.
-        yield return BurstRoutine(emitVolume.Random(), startColor);
+        yield return BurstRoutine(emitVolume.Random(), startColor, colors);
 
         if (burstLoop)
         {
@@ -124,6 +124,7 @@ public class ParticleEmitterSetting : MonoBehaviour
             // With generateRandomColor set, the startColor passed in is replaced.
             startColor = CommonFunction.RandomStrongColor();
         }
+        main.startColor = startColor;
 
         for (var i = 0; i < burst; i++)
         {

@@ -50,12 +50,15 @@ public class PoolMaster : MonoBehaviour
 
     private void Awake()
     {
-        // The true flag includes inactive children, so every child PoolObject is pushed into items
-        // and owned by this pool.
+        // The true flag includes inactive children, so every child PoolObject is owned by this pool;
+        // the inactive ones are pushed into items.
         foreach (PoolObject poolObject in GetComponentsInChildren<PoolObject>(true))
         {
             poolObject.pool = this;
-            items.Push(poolObject);
+            if (!poolObject.gameObject.activeInHierarchy)
+            {
+                items.Push(poolObject);
+            }
         }
 
         // Without the flag only active children are returned, and only those are listed as active.
@@ -144,11 +147,14 @@ public class PoolMaster : MonoBehaviour
 
     public void CreateInstances(int instanceCount)
     {
-        for (int i = 1; i < instanceCount; i++)
+        for (int i = 0; i < instanceCount; i++)
         {
             GameObject instance = (GameObject)Instantiate(instancingObject.gameObject, Vector3.zero, Quaternion.identity, transform);
             instance.transform.localPosition = Vector3.zero;
             instance.SetActive(false);
+            PoolObject poolObject = instance.GetComponent<PoolObject>();
+            poolObject.pool = this;
+            items.Push(poolObject);
         }
     }
 
@@ -356,7 +362,7 @@ public class PoolMaster : MonoBehaviour
     {
         while (items.Count != 0)
         {
-            Destroy(items.Pop());
+            Destroy(items.Pop().gameObject);
         }
     }
 

@@ -56,10 +56,9 @@ public class SwipeDetectionModule : MonoBehaviour
 	public bool swipeActive = true;
 
 	/// <summary>
-	/// Static and shared by all instances. Awake only adds entries, so a direction enabled on any
-	/// instance applies to every instance.
+	/// Each instance's own directions, added in Awake for the directions it enables.
 	/// </summary>
-	private static Dictionary<SwipeDirection, Vector2> cardinalDirections = new Dictionary<SwipeDirection, Vector2>();
+	private Dictionary<SwipeDirection, Vector2> cardinalDirections = new Dictionary<SwipeDirection, Vector2>();
 
 	SwipeDirection swipeDirection;
 

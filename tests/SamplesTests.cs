@@ -121,13 +121,19 @@ public class SamplesTests
     {
         TestHost.Start("Samples");
         TextMeshProUGUI text = Find<TextMeshProUGUI>("Number");
+        int finished = 0;
+        Find<NumberInterpolator>("Number").onInterpolationFinished.AddListener(() => finished++);
 
         TestHost.Run("click CountButton", "wait 0.5");
         Assert.StartsWith("+ ", text.text);
         Assert.InRange(float.Parse(text.text.Substring(2)), 30f, 70f);
 
-        TestHost.Run("wait 0.6");
+        // Counting again meanwhile goes on from the value shown and finishes once.
+        TestHost.Run("click CountButton", "wait 0.6");
+        Assert.Equal(0, finished);
+        TestHost.Run("wait 0.5");
         Assert.Equal("+ 100", text.text);
+        Assert.Equal(1, finished);
     }
 
     [Fact]
@@ -151,6 +157,21 @@ public class SamplesTests
         Assert.True(pool.ActiveObjects[0].audioSource.isPlaying);
         TestHost.Run("wait 0.4");
         Assert.Equal(4, pool.CountInactive);
+
+        pool.CreateInstances(2);
+        Assert.Equal(6, pool.CountInactive);
+        pool.Clear();
+        TestHost.Run("wait 0.1");
+        Assert.Equal(0, pool.transform.childCount);
+
+        // A child that starts active is in use, not idle.
+        GameObject owner = new GameObject("Owner");
+        owner.SetActive(false);
+        PoolMaster other = owner.AddComponent<PoolMaster>();
+        other.preloadingInstanceCount = 0;
+        Object.Instantiate(pool.instancingObject, Vector3.zero, Quaternion.identity, owner.transform);
+        owner.SetActive(true);
+        Assert.Equal(1, other.CountAll);
     }
 
     [Fact]
@@ -181,9 +202,11 @@ public class SamplesTests
             emitter.onBurstIteration.AddListener(() => bursts++);
         }
         group.onParticlesFinished.AddListener(() => finished++);
+        group.startColor = Color.red;
 
         EngineHost.Click("BurstButton");
         Assert.Equal(2, bursts);
+        Assert.Equal(Color.red, group.particleEmitterSettingArray[0].targetParticleSystem.main.startColor.color);
 
         TestHost.Run("wait 0.3");
         Assert.Equal("", text.text);
