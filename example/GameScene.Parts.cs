@@ -153,7 +153,7 @@ public static partial class GameScene
         useable.maxStackCount = maxStack;
         useable.priceText = Label(name + "Price", button.transform, 0f, -60f, price.ToString());
         useable.buyCounterText = Label(name + "Count", button.transform, 60f, 60f, "0");
-        useable.notPurchaseableOverlay = Rect(name + "Locked", button.transform, 0f, 0f, 160f, 160f).gameObject;
+        useable.notPurchaseableOverlay = Label(name + "Locked", button.transform, 0f, 0f, "LOCKED").gameObject;
         useable.clickSound = kClick;
         useable.buyMessages = new[] { buyMessage };
         useable.notAvaliableMessages = new[] { refusal };

@@ -28,7 +28,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             mLoaded = true;
-            AdEvents.Raise(OnAdLoaded, this, EventArgs.Empty);
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -46,8 +46,8 @@ namespace GoogleMobileAds.Api
             mLoaded = false;
             mShown = true;
             Console.WriteLine("Ad: interstitial " + mAdUnitId);
-            AdEvents.Raise(OnAdOpening, this, EventArgs.Empty);
-            AdEvents.Raise(OnAdClosed, this, EventArgs.Empty);
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Releases the ad; a stand-in holds nothing to release.</summary>

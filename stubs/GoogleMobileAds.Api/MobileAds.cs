@@ -52,13 +52,4 @@ namespace GoogleMobileAds.Api
     {
         public string Message { get; }
     }
-
-    /// <summary>Calls every handler, as the network does, whatever became of its object.</summary>
-    internal static class AdEvents
-    {
-        internal static void Raise<T>(EventHandler<T> handlers, object sender, T args)
-        {
-            handlers?.Invoke(sender, args);
-        }
-    }
 }

@@ -27,7 +27,7 @@ namespace GoogleMobileAds.Api
         {
             mAdUnitId = adUnitId;
             mLoaded = true;
-            AdEvents.Raise(OnAdLoaded, this, EventArgs.Empty);
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -44,10 +44,10 @@ namespace GoogleMobileAds.Api
             }
             mLoaded = false;
             Console.WriteLine("Ad: rewarded video " + mAdUnitId);
-            AdEvents.Raise(OnAdOpening, this, EventArgs.Empty);
-            AdEvents.Raise(OnAdStarted, this, EventArgs.Empty);
-            AdEvents.Raise(OnAdRewarded, this, new Reward());
-            AdEvents.Raise(OnAdClosed, this, EventArgs.Empty);
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            OnAdStarted?.Invoke(this, EventArgs.Empty);
+            OnAdRewarded?.Invoke(this, new Reward());
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
