@@ -218,7 +218,7 @@ public class BrickManager : MonoBehaviour
 
     private bool mColorTutorialDone = false;
     private bool mSlowDownTutorialDone = false;
-    private bool mCompressTutorialDown = false;
+    private bool mCompressTutorialDone = false;
     private bool mSaveStateTutorialDone = false;
     private bool mExtendTutorialDone = false;
     private bool mPowerUpMenuMoveTutorialDone = false;
@@ -616,7 +616,6 @@ public class BrickManager : MonoBehaviour
             yield return null;
             // Resolution is capped at 1920 px in height with the aspect ratio kept. A 1080x2340
             // screen renders at 886x1920.
-            float aspectRatio = (float)Screen.width / (float)Screen.height;
             Point renderingResolution = new Point(Screen.width, Screen.height);
             if (Screen.height > maxScreenshotResolution.y)
             {
@@ -649,7 +648,6 @@ public class BrickManager : MonoBehaviour
     /// </summary>
     private RangeInt GetVisibleScoreValueRange()
     {
-        float upperBorder = canvas.rect.height * 0.5f;
         Vector3 lowerBorderInWorldSpace = mainCamera.ScreenToWorldPoint(new Vector3(0, (canvas.pivot.y - canvas.rect.height), 0));
         Vector3 upperBorderInWorldSpace = mainCamera.ScreenToWorldPoint(new Vector3(0, canvas.rect.height, 0));
 
@@ -949,8 +947,6 @@ public class BrickManager : MonoBehaviour
     public void InitializeGame()
     {
         float fac = mainCamera.orthographicSize / brickHeight;
-        // groundBrickSize is computed but not read later in this method.
-        float groundBrickSize = brickHeight * (fac - (int)fac) + brickHeight * 0.5f;
         maxLevelWidth = calculatedGroundBrickSize;
 
         for (int i = 0; i < (int)fac; i++)
@@ -1079,8 +1075,6 @@ public class BrickManager : MonoBehaviour
         messageText.text = powerUpMovementTutorialText;
         messageJumpInJumpOut.displayTime = 6f;
         messageJumpInJumpOut.Show();
-
-        float posY = powerUpMenuRectTransform.anchoredPosition.y;
 
         yield return new WaitForSeconds(3f);
 
@@ -1323,8 +1317,6 @@ public class BrickManager : MonoBehaviour
         Vector3 lPos = bInstance.transform.localPosition;
         bInstance.transform.localPosition = new Vector3(dir, lPos.y, lPos.z);
 
-        float currentHeight = GetCurrentHeight();
-        float currentScore = GetCurrentScore(currentHeight);
         if (lastStartDirectionLeft)
         {
             actualRunningTween = bInstance.transform.DOLocalMoveX(-movingDistance / 2f, flyInDuration / mCurrentSpeedMultiplicator).SetEase(flyInEase).OnComplete(Move);
@@ -1351,9 +1343,6 @@ public class BrickManager : MonoBehaviour
     /// </summary>
     private void Move()
     {
-        float currentHeight = GetCurrentHeight();
-        float currentScore = GetCurrentScore(currentHeight);
-
         if (lastMoveDirectionLeft)
         {
             actualRunningTween = ActualBrick.transform.DOLocalMoveX(-movingDistance / 2f, movingDuration / mCurrentSpeedMultiplicator).SetEase(movementEase).OnComplete(Move);
@@ -1368,12 +1357,6 @@ public class BrickManager : MonoBehaviour
 
     private void UpdateUI()
     {
-        // Score at the camera centre, used for UI scaling. The subtraction uses brickHeight in
-        // score units, so it equals half a brick only when brickHeight is 1.
-        float cameraScore = ((mainCamera.transform.position.y - mGroundLevel) / brickHeight) - brickHeight * 0.5f;
-
-        float cameraZoomPointBorder = mainCamera.WorldToScreenPoint(new Vector3(0f, mainCamera.transform.position.y, 0f)).y;
-        float groundPointBorder = mainCamera.WorldToScreenPoint(new Vector3(0f, 0f, 0f)).y;
         // The UI shrinks as the camera zooms out. An orthographic size of 20 against a minimum of
         // 10 gives a scale factor of 0.5.
         canvasScaler.scaleFactor = minOrthographicZoomSize / mainCamera.orthographicSize;
@@ -1539,15 +1522,12 @@ public class BrickManager : MonoBehaviour
             && ActualBrick.transform.localPosition.x >= (LastBrick.transform.localPosition.x - LastBrick.transform.localScale.x))
         {
             effectActionRotator.Rotate(-1f);
-            Vector3 aBPos = ActualBrick.transform.localPosition;
             if (actualRunningTween != null)
             {
                 actualRunningTween.Kill(false);
             }
-            float aWidth = ActualBrick.transform.localScale.x / 2;
 
             float diff = (ActualBrick.transform.localPosition.x - LastBrick.transform.localPosition.x);
-            float diff2 = (LastBrick.transform.localPosition.x - ActualBrick.transform.localPosition.x);
 
             #region Achievements
             if (ActualBrick.transform.localScale.x <= maxStackWidthForEagleEyeAchievement)
@@ -1564,7 +1544,7 @@ public class BrickManager : MonoBehaviour
             {
                 BreakFlow();
                 PlayBrickStackSound();
-                Brick brokeUpBrick = Instantiate(brickPrefab) as Brick;
+                Brick brokeUpBrick = Instantiate(brickPrefab);
                 brokeBricks.Add(brokeUpBrick);
                 // Records which falling piece belongs to which tower brick, so that SetBrickColors
                 // can recolour both together. Adding the same tower brick twice would throw.
@@ -1831,19 +1811,19 @@ public class BrickManager : MonoBehaviour
     /// </summary>
     public bool ExtendGameAction(Useable useable, RangeFloat sizeRange)
     {
-        Brick lastBrick = BrickManager.Instance.ActualBrick;
-        float lastScale = lastBrick.transform.localScale.x;
-        if (lastBrick.transform.localScale.x < sizeRange.min)
+        Brick actualBrick = ActualBrick;
+        float newScale = actualBrick.transform.localScale.x;
+        if (actualBrick.transform.localScale.x < sizeRange.min)
         {
-            lastScale = sizeRange.min;
+            newScale = sizeRange.min;
         }
         else
         {
-            lastScale = lastBrick.transform.localScale.x + 0.2f;
+            newScale = actualBrick.transform.localScale.x + 0.2f;
 
-            if (lastScale >= sizeRange.max)
+            if (newScale >= sizeRange.max)
             {
-                lastScale = sizeRange.max;
+                newScale = sizeRange.max;
                 return false;
             }
         }
@@ -1851,12 +1831,12 @@ public class BrickManager : MonoBehaviour
         // The old moving brick is replaced rather than resized. CreateNextBrick copies the width
         // from the new top, so the width is set afterwards.
         actualRunningTween.Kill(false);
-        Destroy(BrickManager.Instance.ActualBrick.gameObject);
+        Destroy(ActualBrick.gameObject);
         bricks.RemoveAt(bricks.Count - 1);
         playerBrickCounter--;
         Brick newBrick = CreateNextBrick();
-        newBrick.transform.position = newBrick.transform.position.SetX(BrickManager.Instance.LastBrick.transform.position.x);
-        newBrick.transform.localScale = newBrick.transform.localScale.SetX(lastScale);
+        newBrick.transform.position = newBrick.transform.position.SetX(LastBrick.transform.position.x);
+        newBrick.transform.localScale = newBrick.transform.localScale.SetX(newScale);
         FlyInNextPlayerBrick();
         SetBestAttemptLine(-1);
         SetLastAttemptLine(-1);
@@ -1922,13 +1902,11 @@ public class BrickManager : MonoBehaviour
 
     /// <summary>
     /// The tower is removed and replaced by playerBrickCounter/4 new ground bricks. Eight bricks,
-    /// counting the moving one, become 2 ground bricks. The width-based value is overwritten.
+    /// counting the moving one, become 2 ground bricks.
     /// </summary>
     public bool Compress(Useable useable, out string replacementText)
     {
-        float realSizeOfBrick = bricks[mLastRealGroundBrick].transform.localScale.x;
-        int stepsBack = (int)(mBrickWidthSum / realSizeOfBrick);
-        stepsBack = playerBrickCounter / 4;
+        int stepsBack = playerBrickCounter / 4;
         if (stepsBack > 0)
         {
             replacementText = stepsBack.ToString();
