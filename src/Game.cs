@@ -205,7 +205,7 @@ public class Game : MonoBehaviour {
     }
 
     public void Load() {
-        string from_cloud_progress = CloudVariables.SavedProgress; ;
+        string from_cloud_progress = CloudVariables.SavedProgress;
         string from_device_progress = PlayerPrefs.GetString("SavedProgress", string.Empty);
 
         try {
@@ -649,11 +649,11 @@ public class Game : MonoBehaviour {
 
     public IEnumerator LoadLastReceivedCoinsDateRoutine() {
 
-        System.DateTime mLastReceivedCoinsDate = new System.DateTime(CloudVariables.LastReceivedCoinsDate);
+        System.DateTime lastReceivedCoinsDate = new System.DateTime(CloudVariables.LastReceivedCoinsDate);
 
         if(CloudVariables.DailyCoinPackage == true) {        
-            if(mLastReceivedCoinsDate < System.DateTime.Now) {
-                if(mLastReceivedCoinsDate.Date != System.DateTime.Now.Date) {
+            if(lastReceivedCoinsDate < System.DateTime.Now) {
+                if(lastReceivedCoinsDate.Date != System.DateTime.Now.Date) {
                     yield return ReceiveDailyCoinsRoutine();
                 }              
             }
