@@ -40,16 +40,16 @@ public static class AnimationExtension2D
                 return 1;
             }
 
-            float value01, valueStart, valueEnd;
+            float axisValue, valueStart, valueEnd;
             if (range.start.x <= value.x && range.end.x >= value.x && range.start.x != range.end.x)
             {
-                value01 = value.x;
+                axisValue = value.x;
                 valueStart = range.start.x;
                 valueEnd = range.end.x;
             }
             else if (range.start.y <= value.y && range.end.y >= value.y && range.start.y != range.end.y)
             {
-                value01 = value.y;
+                axisValue = value.y;
                 valueStart = range.start.y;
                 valueEnd = range.end.y;
             }
@@ -57,7 +57,7 @@ public static class AnimationExtension2D
             {
                 return 1;
             }
-            return (value01 - valueStart) / (valueEnd - valueStart);
+            return (axisValue - valueStart) / (valueEnd - valueStart);
         }
 
         public override string ToString()
@@ -95,14 +95,12 @@ public static class AnimationExtension2D
     /// </summary>
     public static RectData FlyIn(this RectTransform thisRectTransform, RectTransform canvasRect)
     {
-        RectData rectData = new RectData(thisRectTransform, canvasRect, true);
-        return rectData;
+        return new RectData(thisRectTransform, canvasRect, true);
     }
 
     public static RectData FlyOut(this RectTransform thisRectTransform, RectTransform canvasRect)
     {
-        RectData rectData = new RectData(thisRectTransform, canvasRect, false);
-        return rectData;
+        return new RectData(thisRectTransform, canvasRect, false);
     }
 
     /// <summary>

@@ -19,11 +19,11 @@ public class MovementToRigidbody2D : MonoBehaviour
         var newPos = new Vector2(transform.position.x, transform.position.y);
         // Position change since the last frame, turned into units per second below. For example,
         // 0.1 in 0.02 s gives 5. On the first frame lastPosition is where the object started.
-        var velocity = newPos - lastPosition;
+        var positionChange = newPos - lastPosition;
         lastPosition = newPos;
-        Debug.Log(velocity);
+        Debug.Log(positionChange);
 
-        onUpdateMovement.Invoke(velocity / Time.deltaTime);
+        onUpdateMovement.Invoke(positionChange / Time.deltaTime);
     }
 
     [Serializable]

@@ -84,7 +84,7 @@ public class NumberInterpolator : MonoBehaviour
 
     private void SetText(bool isPlus)
     {
-        var prefixString = string.Empty;
+        var fullText = string.Empty;
         var mainString = string.Empty;
 
         if (plusMinusDetection)
@@ -102,17 +102,17 @@ public class NumberInterpolator : MonoBehaviour
         // Text is prefix, then sign label and value, then suffix.
         if (prefix != string.Empty)
         {
-            prefixString += prefix;
+            fullText += prefix;
         }
 
-        prefixString += mainString;
+        fullText += mainString;
 
         if (suffix != string.Empty)
         {
-            prefixString += suffix;
+            fullText += suffix;
         }
 
-        targetTextMeshPro.text = prefixString;
+        targetTextMeshPro.text = fullText;
     }
 
     private string GetCutOffValueString()

@@ -106,14 +106,14 @@ public class ParticleEmitterSetting : MonoBehaviour
 
     public IEnumerator BurstRoutine(int particles, Color startColor, Color[] colors = null)
     {
-        var burst = burstCountRange.Random();
+        var burstCount = burstCountRange.Random();
 
         // Integer division, with the last burst emitting the remainder. For example, 103 particles
         // over 5 bursts gives 20 four times, then 23.
-        var particlesPerBurst = particles / burst;
+        var particlesPerBurst = particles / burstCount;
 
         var particlesEmitted = 0;
-        var burstMinusOne = burst - 1;
+        var lastBurstIndex = burstCount - 1;
 
         var maxWaitTime = 0f;
 
@@ -126,9 +126,9 @@ public class ParticleEmitterSetting : MonoBehaviour
         }
         main.startColor = startColor;
 
-        for (var i = 0; i < burst; i++)
+        for (var i = 0; i < burstCount; i++)
         {
-            if (i == burstMinusOne)
+            if (i == lastBurstIndex)
             {
                 if (generateRandomColor)
                 {

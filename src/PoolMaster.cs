@@ -149,7 +149,7 @@ public class PoolMaster : MonoBehaviour
     {
         for (int i = 0; i < instanceCount; i++)
         {
-            GameObject instance = (GameObject)Instantiate(instancingObject.gameObject, Vector3.zero, Quaternion.identity, transform);
+            GameObject instance = Instantiate(instancingObject.gameObject, Vector3.zero, Quaternion.identity, transform);
             instance.transform.localPosition = Vector3.zero;
             instance.SetActive(false);
             PoolObject poolObject = instance.GetComponent<PoolObject>();
@@ -167,7 +167,7 @@ public class PoolMaster : MonoBehaviour
             {
                 while (CountInactive < instanceCount)
                 {
-                    PoolObject poolObject = (PoolObject)Instantiate(instancingObject, Vector3.zero, Quaternion.identity, transform);
+                    PoolObject poolObject = Instantiate(instancingObject, Vector3.zero, Quaternion.identity, transform);
                     poolObject.transform.localPosition = Vector3.zero;
                     // Instances take the pool's layer.
                     poolObject.gameObject.layer = gameObject.layer;

@@ -188,19 +188,19 @@ public class SwipeDetectionModule : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			firstPressPos = (Vector2)Input.mousePosition;
+			firstPressPos = Input.mousePosition;
 			swipeStartTime = Time.time;
 			swipeEnded = false;
 		}
 		else if (Input.GetMouseButtonUp(0))
 		{          //the mouse button has been released/user has clicked 
-			secondPressPos = (Vector2)Input.mousePosition;
+			secondPressPos = Input.mousePosition;
 			return true;
 		}
 		else if (Input.GetMouseButton(0))
 		{
 			//the mouse button has not been released
-			Swiping((Vector2)Input.mousePosition);
+			Swiping(Input.mousePosition);
 
 			if (triggerSwipeAtMinLength)
 				return true;
@@ -210,8 +210,7 @@ public class SwipeDetectionModule : MonoBehaviour
 
 	bool IsDirection(Vector2 direction, Vector2 cardinalDirection)
 	{
-		float angle = fourDirAngle;
-		return Vector2.Dot(direction, cardinalDirection) > angle;
+		return Vector2.Dot(direction, cardinalDirection) > fourDirAngle;
 	}
 
 

@@ -91,8 +91,7 @@ public class UniqueIDGenerator : MonoBehaviour
     {
         if (Contains(item.ID))
         {
-            bool equal = ReferenceEquals(mIDItems[item.ID], item);
-            return equal;
+            return ReferenceEquals(mIDItems[item.ID], item);
         }
         return false;
     }
