@@ -18,7 +18,7 @@ public class ColorPalette : MonoBehaviour
     /// </summary>
     public void Initialize ()
     {
-        GameObject childObj = (GameObject)Instantiate(BrickManager.Instance.colorPaletteScreen.colorPaletteChildPrefab);
+        GameObject childObj = Instantiate(BrickManager.Instance.colorPaletteScreen.colorPaletteChildPrefab);
         childObj.transform.SetParent(transform);
         childObj.transform.localPosition = Vector3.zero;
         childObj.transform.localScale = Vector3.one;

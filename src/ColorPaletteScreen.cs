@@ -129,15 +129,15 @@ public class ColorPaletteScreen : MonoBehaviour
     /// </summary>
     public void CheckIfAllUnlocked()
     {
-        int allUnlockedCount = 0;
+        int unlockedCount = 0;
         for (var i = 0; i < useables.Length; i++)
         {
             if (useables[i].Unlocked)
             {
-                ++allUnlockedCount;
+                ++unlockedCount;
             }
         }
-        AchievementHelper.Increment(Achievements.AllColorsUnlocked, allUnlockedCount, useables.Length, (result) =>
+        AchievementHelper.Increment(Achievements.AllColorsUnlocked, unlockedCount, useables.Length, (result) =>
             {
                 BrickManager.Instance.achievementButton.AchievementUnlocked(result, string.Empty, BrickManager.Instance.achievementCoinReward);
             });

@@ -51,7 +51,7 @@ public class GoogleInterstitial : MonoBehaviour
 			Dispatcher.RunOnMainThread(() =>
 			{
 				onShowinterstitialFailed.Invoke();
-			});;
+			});
 			RequestNewAd();
 		}
 	}
@@ -78,7 +78,7 @@ public class GoogleInterstitial : MonoBehaviour
 			Dispatcher.RunOnMainThread(() =>
 				{
 					onShowinterstitialFailed.Invoke();
-				});;
+				});
 			RequestNewAd();
 		}
 	}
@@ -88,7 +88,7 @@ public class GoogleInterstitial : MonoBehaviour
 		Dispatcher.RunOnMainThread(() =>
 		{
 			onAdLoaded.Invoke();
-		});;
+		});
 		print("HandleAdLoaded event received");
 	}
 
@@ -97,7 +97,7 @@ public class GoogleInterstitial : MonoBehaviour
 		Dispatcher.RunOnMainThread(() =>
 		{
 			onAdFailedToLoad.Invoke();
-		});;
+		});
 		RequestNewAd();
 		print("HandleFailedToReceiveAd event received with message: "+args.Message);
 	}
@@ -107,7 +107,7 @@ public class GoogleInterstitial : MonoBehaviour
 		Dispatcher.RunOnMainThread(() =>
 		{
 			onAdOpening.Invoke();
-		});;
+		});
 		print("HandleAdOpened event received");
 	}
 
@@ -119,7 +119,7 @@ public class GoogleInterstitial : MonoBehaviour
 		Dispatcher.RunOnMainThread(() =>
 		{
 			onAdClosed.Invoke();
-		});;
+		});
 		// GoogleAds, which subscribed first, has replaced the shown interstitial with a new one.
 		Start();
 		RequestNewAd();
@@ -131,7 +131,7 @@ public class GoogleInterstitial : MonoBehaviour
 		Dispatcher.RunOnMainThread(() =>
 		{
 			onAdLeavingApplication.Invoke();
-		});;
+		});
 		RequestNewAd();
 		print("HandleAdLeftApplication event received");
 	}

@@ -85,7 +85,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 			if (!gameObject.activeInHierarchy)
 				return;
 			onAdLoaded.Invoke();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -98,7 +98,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 				return;
 			onAdFailedToLoad.Invoke();
 			RequestNewAd();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoOpened(object sender, EventArgs args)
@@ -111,7 +111,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 				return;
 			onAdOpening.Invoke();
 			RequestNewAd();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoStarted(object sender, EventArgs args)
@@ -123,7 +123,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 			if (!gameObject.activeInHierarchy)
 				return;
 			onAdStarted.Invoke();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoClosed(object sender, EventArgs args)
@@ -140,7 +140,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 			targetButton.interactable = false;
 			onAdClosed.Invoke();
 			RequestNewAd();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoRewarded(object sender, Reward args)
@@ -155,7 +155,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 			targetButton.interactable = false;
 			onAdRewarded.Invoke(args);
 			RequestNewAd();
-		});;
+		});
 	}
 
 	public void OnRewardedVideoLeftApplication(object sender, EventArgs args)
@@ -168,7 +168,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 				return;
 			onAdLeavingApplication.Invoke();
 			RequestNewAd();
-		});;
+		});
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ public class GoolgeRewardedVideo : MonoBehaviour
 			Dispatcher.RunOnMainThread(() =>
 			{
 				onShowRewardedVideoFailed.Invoke();
-			});;
+			});
 			RequestNewAd();
 		}
 	}

@@ -119,7 +119,7 @@ public class NotifierButton : MonoBehaviour
     {
         if (mCoroutine != null) StopCoroutine(mCoroutine);
         mCoroutine = null;
-        if (mTween != null) if (mTween != null) mTween.Kill();
+        if (mTween != null) mTween.Kill();
 
         visible = false;
         jumpInJumpOut.Hide();

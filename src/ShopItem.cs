@@ -30,17 +30,17 @@ public class ShopItem : MonoBehaviour
 	{
 		if (priceText != null)
 		{
-			string strngPrfx = string.Empty;
+			string amountText = string.Empty;
 
 			if (showSign)
 			{
 				// A positive amount gets a plus, so 80 shows as "+80"; a negative one keeps its own minus.
-				strngPrfx = receiveCoinAmount > 0 ? "+" : string.Empty;
+				amountText = receiveCoinAmount > 0 ? "+" : string.Empty;
 			}
 
-			strngPrfx += (receiveCoinAmount).ToString();
+			amountText += (receiveCoinAmount).ToString();
 
-			priceText.SetText(strngPrfx);
+			priceText.SetText(amountText);
 		}
 	}
 

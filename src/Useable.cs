@@ -106,11 +106,11 @@ public class Useable : UniqueIDItem
 
             // Drag and end-drag entries track dragging, so the click that ends a drag does not
             // buy.
-            EventTrigger.Entry entryMouseUp = new EventTrigger.Entry();
-            entryMouseUp.eventID = EventTriggerType.EndDrag;
-            entryMouseUp.callback.AddListener((x) => { mDragging = false; });
-            if(!mEventTrigger.triggers.Contains(entryMouseUp))
-                mEventTrigger.triggers.Add(entryMouseUp);
+            EventTrigger.Entry entryEndDrag = new EventTrigger.Entry();
+            entryEndDrag.eventID = EventTriggerType.EndDrag;
+            entryEndDrag.callback.AddListener((x) => { mDragging = false; });
+            if(!mEventTrigger.triggers.Contains(entryEndDrag))
+                mEventTrigger.triggers.Add(entryEndDrag);
 
             EventTrigger.Entry entryDrag = new EventTrigger.Entry();
             entryDrag.eventID = EventTriggerType.Drag;
