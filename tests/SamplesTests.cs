@@ -11,7 +11,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs 23 to 32: the scene "Samples" driven as a player would, and the library calls.
+/// The scene "Samples" driven as a player would, and the library calls.
 /// </summary>
 public class SamplesTests
 {

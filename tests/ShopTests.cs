@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The shop, its rewards, the daily coins, the ads and the back key (jobs 15, 16, 17, 20).
+/// The shop, its rewards, the daily coins, the ads and the back key.
 /// </summary>
 public class ShopTests
 {
